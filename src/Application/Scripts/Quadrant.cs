@@ -1,0 +1,7 @@
+public enum Quadrant
+{
+    Northeast,
+    Southeast,
+    Southwest,
+    Northwest
+}

@@ -1,0 +1,5 @@
+public partial class ShellBehaviour
+{
+    public StatusController player;
+    private LevelController level;
+}

@@ -1,0 +1,5 @@
+public partial class TankBehaviour
+{
+    private StatusController player;
+    private LevelController level;
+}

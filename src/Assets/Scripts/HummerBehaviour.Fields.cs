@@ -1,0 +1,4 @@
+public partial class HummerBehaviour {
+	private StatusController player;
+	private LevelController level;
+}

@@ -1,0 +1,4 @@
+public partial class WeaponsController {
+	private StatusController status;
+	private LevelController level;
+}
