@@ -110,7 +110,8 @@ public static class Scenes
         tutorial.privateCount = tutorial.tankCount = tutorial.healthBoxCount = 0;
         tutorial.ammoAKBoxCount = tutorial.ammoMGBoxCount = tutorial.ammoBZBoxCount = 0;
         tutorial.trainingBox = Box<BoxBehaviour>("TrainingBox");
-        tutorial.fonts = tutorial.GetComponent(typeof(FontManager)) as FontManager;
+        var status = tutorial.playerObject.GetComponent(typeof(StatusController)) as StatusController;
+        status.showShootButton = status.showWeaponsSelector = status.showStatusBars = false;
         Art(tutorial);
     }
 
@@ -131,6 +132,7 @@ public static class Scenes
         var status = Art(player.AddComponent<StatusController>());
         status.hudScoreTopHeaderMargin = 0.1f;
         status.hudScoreButtonsDelay = 0.5f;
+        status.hudRadarPointSize = 0.08f;
         player.AddComponent<ViewController>();
         player.AddComponent<StatsController>();
 
@@ -178,6 +180,7 @@ public static class Scenes
         var hummer = Entity<HummerBehaviour>("Hummer", "Enemy", new Vector3(2.2f, 2, 4.5f));
         Vehicle(hummer);
         level.hummer = hummer;
+        level.hummerPoolPrefab = Pool(hummer, 3);
         level.healthBox = Box<HealthBoxBehaviour>("HealthBox");
         level.healthBoxPoolPrefab = Pool(level.healthBox, 5);
         level.ammoBox = Box<AmmoBoxBehaviour>("AmmoBox");

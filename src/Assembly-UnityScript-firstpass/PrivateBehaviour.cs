@@ -9,8 +9,8 @@ public class PrivateBehaviour : MonoBehaviour
     public float score = 100f;
     public float fallSpeed = 3f;
     public Vector3 parachuteDelta = new Vector3(0f, 2f, 0f);
-    public float minThrowDelay = 3f;
-    public float maxThrowDelay = 8f;
+    public float minThrowDelay = 5f;
+    public float maxThrowDelay = 10f;
     public float unspawnDelay = 2f;
     public bool dead;
     private float maxHealth;

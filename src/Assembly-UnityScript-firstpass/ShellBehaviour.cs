@@ -34,6 +34,8 @@ public partial class ShellBehaviour : MonoBehaviour
 
     public virtual void OnEnable()
     {
+        this.hit = false;
+        this.renderer.enabled = true;
         this.rigidbody.isKinematic = false;
         this.rigidbody.velocity = this.BallisticVel(this.level.Player.transform);
         this.start = this.transform.position;

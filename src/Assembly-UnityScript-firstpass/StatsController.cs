@@ -16,6 +16,7 @@ public class StatsController : MonoBehaviour
 	public float shooterRatio = 0.5f;
 	public float sniperRatio = 0.8f;
 	public float peacemakerRatio = 0.1f;
+	public int[] starScores = new int[] { 200, 500, 1000 };
 
 	// Achievement ids
 	public string littleTimeAchievementId = "littleTimePlayed";
@@ -115,6 +116,11 @@ public class StatsController : MonoBehaviour
 	// Each answers true when the value is a new best
 	public virtual bool ReportMyScore(int level, int score)
 	{
+		int stars = 0;
+		while (stars < starScores.Length && stars < settings.maxStarNumber && score >= starScores[stars])
+			stars++;
+		if (stars > settings.GetLevelStars(level))
+			settings.SetLevelStars(level, stars);
 		if (score <= settings.GetLevelHighScore(level))
 			return false;
 		settings.SetLevelHighScore(level, score);

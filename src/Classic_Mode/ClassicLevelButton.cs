@@ -119,6 +119,10 @@ public class ClassicLevelButton
         Texture t = !this.isHover ? defaultTexture : pressedTexture;
         GUI.DrawTexture(this.rect, t);
         GUI.Label(this.rect, "" + this.level);
+        for (int i = 0; i < this.starRects.Length; i++)
+        {
+            GUI.DrawTexture(this.starRects[i], i < this.starsAchieved ? starAchievedTexture : starNotAchievedTexture);
+        }
         GUI.skin = originalSkin;
         temp = originalAlpha;
         tempColor.a = temp;

@@ -73,6 +73,7 @@ public partial class LevelController
     public EntityPool privatePoolPrefab;
     public EntityPool tankPoolPrefab;
     public EntityPool shellPoolPrefab;
+    public EntityPool hummerPoolPrefab;
     public EntityPool parachutePool;
     public EntityPool ammoBoxPool;
     public EntityPool healthBoxPool;

@@ -94,8 +94,10 @@ public partial class LevelController : MonoBehaviour
         privatePool = (EntityPool)GameObject.Instantiate(privatePoolPrefab);
         tankPool = (EntityPool)GameObject.Instantiate(tankPoolPrefab);
         shellPool = (EntityPool)GameObject.Instantiate(shellPoolPrefab);
+        hummerPool = (EntityPool)GameObject.Instantiate(hummerPoolPrefab);
         StartCoroutine_Auto(PrivateSpawner());
         StartCoroutine_Auto(TankSpawner());
+        StartCoroutine_Auto(HummerSpawner());
         StartCoroutine_Auto(HealthBoxSpawner());
         StartCoroutine_Auto(AKAmmoBoxSpawner());
         StartCoroutine_Auto(MGAmmoBoxSpawner());
@@ -135,14 +137,14 @@ public partial class LevelController : MonoBehaviour
             entity = ((GameObject)(item));
             if (entity.transform.position.x >= 0)
             {
-                if (entity.transform.position.y >= 0)
+                if (entity.transform.position.z >= 0)
                 {
                     northeastEntitiesCount++;
                     continue;
                 }
                 else
                 {
-                    if (entity.transform.position.y < 0)
+                    if (entity.transform.position.z < 0)
                     {
                         southeastEntitiesCount++;
                         continue;
@@ -151,7 +153,7 @@ public partial class LevelController : MonoBehaviour
             }
             else
             {
-                if (entity.transform.position.y <= 0)
+                if (entity.transform.position.z <= 0)
                 {
                     southwestEntitiesCount++;
                     continue;
@@ -202,7 +204,7 @@ public partial class LevelController : MonoBehaviour
         else
                     if (quadrant == Quadrant.Northwest)
             angle = UnityEngine.Random.Range(270, 360);
-        return new UnityEngine.Vector3(UnityEngine.Mathf.Cos(angle) * distance, height, UnityEngine.Mathf.Sin(angle) * distance);
+        return new UnityEngine.Vector3(UnityEngine.Mathf.Sin(angle * Mathf.Deg2Rad) * distance, height, UnityEngine.Mathf.Cos(angle * Mathf.Deg2Rad) * distance);
     }
 
     public virtual UnityEngine.Vector3 ComputeBigEntitySpawnPosition()
@@ -221,7 +223,7 @@ public partial class LevelController : MonoBehaviour
         else
                     if (quadrant == Quadrant.Northwest)
             angle = UnityEngine.Random.Range(270, 360);
-        return new UnityEngine.Vector3(UnityEngine.Mathf.Cos(angle) * distance, 0, UnityEngine.Mathf.Sin(angle) * distance);
+        return new UnityEngine.Vector3(UnityEngine.Mathf.Sin(angle * Mathf.Deg2Rad) * distance, 0, UnityEngine.Mathf.Cos(angle * Mathf.Deg2Rad) * distance);
     }
 
     public virtual int GetEntitiyCountOf(string type)

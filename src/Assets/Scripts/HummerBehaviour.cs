@@ -193,7 +193,7 @@ public partial class HummerBehaviour : MonoBehaviour {
 		Destroy(smoke.gameObject);
 		Destroy(dustTrail.gameObject);
 		StopAllCoroutines();
-		level.tankPool.Unspawn(gameObject);
+		level.hummerPool.Unspawn(gameObject);
 	}
 
 	public IEnumerator Explode () {

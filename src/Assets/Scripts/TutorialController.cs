@@ -86,8 +86,8 @@ public class TutorialController : LevelController {
         tankCount = 1;
         currentTank = SpawTank();
 
-        tank.transform.position = tank.transform.position.normalized * 40;
-        (tank.GetComponent(typeof(TankBehaviour)) as TankBehaviour).health = 900;
+        currentTank.transform.position = currentTank.transform.position.normalized * 40;
+        (currentTank.GetComponent(typeof(TankBehaviour)) as TankBehaviour).health = 900;
     }
 
     /*------------------------ Private methods ---------------------------*/
