@@ -82,6 +82,8 @@ public static class Scenes
         menu.classicModeButtonsStarTopMargin = 0.005f;
         menu.classicModeButtonsStarLeftMargin = 0.005f;
         menu.classicModeButtonsStarPadding = 0.045f * Screen.height;
+        menu.settingsHeight = 0.08f;
+        menu.settingsVerticalPadding = menu.settingsIPhoneVerticalPadding = 0.01f;
     }
 
     static void ClassicLevel(int number)
