@@ -73,8 +73,9 @@ public class Host
     {
         var text = new StringBuilder();
         foreach (GuiCall call in Engine.GuiCalls)
-            text.AppendLine(string.Format(CultureInfo.InvariantCulture, "{0} \"{1}\" at ({2:0},{3:0} {4:0}x{5:0}) alpha {6:0.##}",
-                call.Kind, call.Text, call.Rect.x, call.Rect.y, call.Rect.width, call.Rect.height, call.Alpha));
+            text.AppendLine(string.Format(CultureInfo.InvariantCulture, "{0} \"{1}\" at ({2:0},{3:0} {4:0}x{5:0}) alpha {6:0.##}{7}",
+                call.Kind, call.Text, call.Rect.x, call.Rect.y, call.Rect.width, call.Rect.height, call.Alpha,
+                call.Kind == "label" && call.Skin.label.font != null ? " font " + call.Skin.label.font.name : ""));
         Camera camera = Camera.main;
         if (camera != null)
             foreach (GameObject go in Engine.SceneObjects())
