@@ -42,7 +42,7 @@ public class GeneralSettings
 	private string PEACEMAKER_ACHIEVEMENT_KEY = "peacemakerAchievement";
 	private string SNIPER_ACHIEVEMENT_KEY = "snippppperAchievement";
 	private string LOOSER_ACHIEVEMENT_KEY = "looserAchievement";
-	private string TUTORIAL_COMPLETED_KEY = "endlessScore";
+	private string TUTORIAL_COMPLETED_KEY = "tutorialCompleted";
 
 	
 	// RevMob settings
