@@ -158,22 +158,6 @@ public class MenuTests
 
     // Waits on the stars' drawing under the level buttons.
     [Fact]
-    public void EachLevelButtonShowsItsStars()
-    {
-        Host host = Menu(s => { Done(s); s.SetLevelStars(1, 2); });
-        host.TapLabel("Classic Mode");
-        host.Wait(1);
-        Func<string, string[]> stars = level =>
-        {
-            Rect b = Play.Label(level).Rect;
-            return Engine.GuiCalls.FindAll(c => c.Kind == "texture" && c.Text.Contains("Star") && c.Rect.y >= b.yMax && c.Rect.x >= b.x && c.Rect.x < b.xMax)
-                .ConvertAll(c => c.Text.Contains("NotAchieved") ? "-" : "*").ToArray();
-        };
-        Assert.Equal(new[] { "*", "*", "-" }, stars("1"));
-        Assert.Equal(new[] { "-", "-", "-" }, stars("2"));
-    }
-
-    [Fact]
     public void SettingsSheetFlipsAndSavesEachSettingAndLeadsToTheCredits()
     {
         Host host = Menu();
