@@ -87,9 +87,6 @@ namespace UnityEngine
                     if (!c.done && b.go.activeInHierarchy && b.Ready(c)) b.Step(c);
             Broadcast("LateUpdate", null);
             GuiCalls.Clear();
-            GUI.color = Color.white;
-            GUI.matrix = Matrix4x4.identity;
-            GUI.skin = GUI.defaultSkin;
             Broadcast("OnGUI", null);
             foreach (var pair in destroys.ToArray())
                 if (pair.Value <= Time.time)
@@ -113,7 +110,11 @@ namespace UnityEngine
         static void Broadcast(string message, object[] args)
         {
             foreach (MonoBehaviour b in Behaviours())
-                if (b.enabled && b.go.activeInHierarchy && !b.destroyed && (b.started || message == "OnApplicationPause")) Send(b, message, args);
+                if (b.enabled && b.go.activeInHierarchy && !b.destroyed && (b.started || message == "OnApplicationPause"))
+                {
+                    if (message == "OnGUI") { GUI.color = Color.white; GUI.matrix = Matrix4x4.identity; GUI.skin = GUI.defaultSkin; } // each script's OnGUI starts afresh
+                    Send(b, message, args);
+                }
         }
 
         internal static void Register(GameObject go) { scene.Add(go); }
