@@ -137,6 +137,7 @@ public partial class StatusController : MonoBehaviour
 		hudPauseButtonRect = ComputeHUDPauseButtonRect();
 		hudResumeButtonRect = ComputeHUDRightPauseControlButtonRect();
 		hudRadarRect = ComputeHUDRadarRect();
+		hudViewPadRect = ComputeHUDViewPadRect(0, 0);
 		l18n = (L18n)GetComponent(typeof(L18n));
 		textHealed = l18n.Get("Healed!");
 		textWin = l18n.Get("Mission Accomplished");

@@ -113,7 +113,11 @@ namespace UnityEngine
         static void Broadcast(string message, object[] args)
         {
             foreach (MonoBehaviour b in Behaviours())
-                if (b.enabled && b.go.activeInHierarchy && !b.destroyed && (b.started || message == "OnApplicationPause")) Send(b, message, args);
+                if (b.enabled && b.go.activeInHierarchy && !b.destroyed && (b.started || message == "OnApplicationPause"))
+                {
+                    if (message == "OnGUI") GUI.matrix = Matrix4x4.identity; // as Unity, each script's OnGUI starts unscaled
+                    Send(b, message, args);
+                }
         }
 
         internal static void Register(GameObject go) { scene.Add(go); }
