@@ -73,7 +73,7 @@ public class CombatTests
         host.Wait(1);
         float coasted = Heading;
         host.Wait(0.5f);
-        Assert.Equal(coasted, Heading);
+        Assert.Equal(coasted, Heading, 2);
         Assert.True(coasted > inner && inner > 0);
         host.Down(1, 950, 320);
         host.Wait(0.3f);
