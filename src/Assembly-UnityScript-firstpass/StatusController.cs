@@ -1102,6 +1102,7 @@ public partial class StatusController : MonoBehaviour
 		hudRadarPointRects.Clear();
 		ComputeHUDEntityPoolPointsInRadar(level.privatePool);
 		ComputeHUDEntityPoolPointsInRadar(level.tankPool);
+		ComputeHUDEntityPoolPointsInRadar(level.hummerPool);
 	}
 
 	public virtual void ComputeHUDEntityPoolPointsInRadar(EntityPool entityPool)
