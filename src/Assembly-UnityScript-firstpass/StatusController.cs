@@ -256,6 +256,7 @@ public partial class StatusController : MonoBehaviour
 		GUISkin priorSkin = GUI.skin;
 		float opacity = 0;
 		float priorAlpha = GUI.color.a;
+		Matrix4x4 priorMatrix = GUI.matrix;
 		GUI.skin = hudNotificationSkin;
 		string notification;
 		if (isShowingNotification)
@@ -289,6 +290,7 @@ public partial class StatusController : MonoBehaviour
 			}
 		}
 		GUI.skin = priorSkin;
+		GUI.matrix = priorMatrix;
 		Color color3 = GUI.color;
 		color3.a = priorAlpha;
 		GUI.color = color3;
