@@ -125,6 +125,7 @@ public static class Scenes
         var ground = new GameObject("Ground") { tag = "Scenery" };
         ground.transform.position = new Vector3(0, -0.5f, 0);
         ground.AddComponent<Collider>().size = new Vector3(1000, 1, 1000);
+        ground.AddComponent<Renderer>().material = new Material(Shader.Find("Mobile/Bumped Diffuse"));
 
         GameObject player = MainCamera("Player", new Vector3(0, 1.6f, 0));
         Texts(player);
