@@ -257,6 +257,7 @@ public partial class StatusController : MonoBehaviour
 		GUISkin priorSkin = GUI.skin;
 		float opacity = 0;
 		float priorAlpha = GUI.color.a;
+		Matrix4x4 priorMatrix = GUI.matrix;
 		GUI.skin = hudNotificationSkin;
 		string notification;
 		if (isShowingNotification)
@@ -290,6 +291,7 @@ public partial class StatusController : MonoBehaviour
 			}
 		}
 		GUI.skin = priorSkin;
+		GUI.matrix = priorMatrix;
 		Color color3 = GUI.color;
 		color3.a = priorAlpha;
 		GUI.color = color3;
@@ -1103,6 +1105,7 @@ public partial class StatusController : MonoBehaviour
 		hudRadarPointRects.Clear();
 		ComputeHUDEntityPoolPointsInRadar(level.privatePool);
 		ComputeHUDEntityPoolPointsInRadar(level.tankPool);
+		ComputeHUDEntityPoolPointsInRadar(level.hummerPool);
 	}
 
 	public virtual void ComputeHUDEntityPoolPointsInRadar(EntityPool entityPool)
