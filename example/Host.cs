@@ -102,6 +102,7 @@ public class Host
             case "move": Move((int)f(1), f(2), f(3)); break;
             case "up": Up((int)f(1)); break;
             case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); break;
+            case "background": Engine.Background(f(1)); Frame(); break;
             case "show": Console.Write(Show()); break;
             default: return false;
         }

@@ -16,6 +16,7 @@ namespace UnityEngine
         static bool building;
         static float fixedTime;
         internal static string pendingLevel;
+        internal static bool pendingQuit;
 
         public static Action<string> SceneBuilder;
         public static Action<string> Log = Console.WriteLine;
@@ -38,9 +39,7 @@ namespace UnityEngine
         {
             pendingLevel = null;
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-            foreach (GameObject go in scene.ToArray()) if (go.transform.parent == null) DestroyNow(go);
-            scene.Clear();
-            destroys.Clear();
+            Unload();
             Time.timeSinceLevelLoad = 0;
             Application.loadedLevelName = name;
             building = true;
@@ -56,7 +55,22 @@ namespace UnityEngine
             Input.keysUp = new List<KeyCode>(keysUp);
         }
 
+        static void Unload()
+        {
+            foreach (GameObject go in scene.ToArray()) if (go.transform.parent == null) DestroyNow(go);
+            scene.Clear();
+            destroys.Clear();
+        }
+
         public static void ApplicationPause(bool pause) { Broadcast("OnApplicationPause", new object[] { pause }); }
+
+        // The app goes to the background: paused, some seconds of real time pass with no frames, then it comes back.
+        public static void Background(float seconds)
+        {
+            ApplicationPause(true);
+            Time.realtimeSinceStartup += seconds;
+            ApplicationPause(false);
+        }
 
         public static IEnumerable<GameObject> SceneObjects() { return scene.ToArray(); }
 
@@ -94,7 +108,14 @@ namespace UnityEngine
                     destroys.Remove(pair);
                     DestroyNow(pair.Key);
                 }
-            if (pendingLevel != null) LoadScene(pendingLevel);
+            if (pendingQuit)
+            {
+                // Quitting disables and destroys the scene's objects before the player ends.
+                pendingQuit = false;
+                Unload();
+                if (Quit != null) Quit();
+            }
+            else if (pendingLevel != null) LoadScene(pendingLevel);
         }
 
         static List<MonoBehaviour> Behaviours()
@@ -317,7 +338,7 @@ namespace UnityEngine
 
         public static string loadedLevelName { get; internal set; }
         public static void LoadLevel(string name) { Engine.pendingLevel = name; }
-        public static void Quit() { if (Engine.Quit != null) Engine.Quit(); }
+        public static void Quit() { Engine.pendingQuit = true; }
 
         // The phone's language: the process's LANG, as "es_ES.UTF-8".
         public static SystemLanguage systemLanguage

@@ -168,6 +168,20 @@ public class LevelTests
     }
 
     [Fact]
+    public void SentToTheBackgroundALevelComesBackPausedWithItsClockStillUntilResumed()
+    {
+        Host host = Play.Start("ClassicModeLevel3");
+        host.Run("wait 5");
+        host.Run("background 1");
+        Assert.Single(Textures("hudPauseOverlayTexture"));
+        host.Run("wait 2");
+        Assert.Contains("0:04", Labels());
+        TapTexture(host, "hudResumeButtonTexture");
+        host.Run("wait 2");
+        Assert.Contains("0:06", Labels());
+    }
+
+    [Fact]
     public void PauseStopsTimeAfterTheFirstSecondsAndItsButtonsResumeRestartAndGoHome()
     {
         Host host = Play.Start("ClassicModeLevel1");

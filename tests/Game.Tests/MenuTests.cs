@@ -185,6 +185,22 @@ public class MenuTests
     }
 
     [Fact]
+    public void QuittingSavesThePadSensitivityThatTheSettingsSheetKeepsUntilItIsDestroyed()
+    {
+        Host host = Menu();
+        host.TapLabel("Settings & Info");
+        host.Wait(1);
+        Rect slider = Engine.GuiCalls.Find(c => c.Kind == "slider").Rect;
+        host.Run(string.Format("down 1 {0} {1}", slider.x + slider.width * 0.75f, slider.center.y));
+        host.Run("up 1");
+        TapBack(host);
+        host.Run("key Escape");
+        Assert.True(host.HasQuit);
+        NewRun(0);
+        Assert.Equal(1.25f, GeneralSettings.GetInstance().PadSensitivity, 2);
+    }
+
+    [Fact]
     public void SettingsLevelsAndStatisticsAreThereOnTheNextRun()
     {
         Host host = Menu(s => { s.IsRedBloodEnabled = s.IsAudioEnabled = s.IsMusicEnabled = false; s.IsLeftHandedEnabled = true; s.PadSensitivity = 0.7f;
