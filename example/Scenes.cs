@@ -150,6 +150,7 @@ public static class Scenes
         weapons.player = player;
         weapons.shootLight = shootLight;
         weapons.delta = new Vector3(0, -0.3f, 0.2f);
+        weapons.angularSpeed = 360;
         weapons.AKBullet = Bullet("AKBullet", 60, 80);
         weapons.MGBullet = Bullet("MGBullet", 100, 101);
         weapons.BZBullet = Rocket();

@@ -100,6 +100,25 @@ public class CombatTests
     }
 
     [Fact]
+    public void TurnedAQuarterRoundTheWeaponKeepsUpSoARoundLandsOnThePeepholesLine()
+    {
+        Host host = Start("ClassicModeLevel7");
+        host.Down(1, 955, 320);
+        host.Wait(1);
+        host.Up(1);
+        host.Wait(1);
+        Assert.InRange(Heading, 75, 105);
+        host.Down(1, 400, 520);
+        Vector2 peephole = Drawn("AKPeepholeTexture").Rect.center;
+        Vector3 eye = Camera.main.transform.position;
+        Vector3 line = Camera.main.ScreenToWorldPoint(new Vector3(peephole.x, Screen.height - peephole.y, 20)) - eye;
+        Shoot(host);
+        host.Wait(1);
+        Vector3 dust = Engine.SceneObjects().First(go => go.name == "Dust").transform.position - eye;
+        Assert.InRange(Vector3.Dot(dust, Vector3.Cross(Vector3.up, line).normalized), -0.25f, 0.25f);
+    }
+
+    [Fact]
     public void TheAKFiresAShotATapTheMachineGunWhileHeldTheBazookaARocketWithAFlashAndNoAmmoGreysTheButton()
     {
         Host host = Start("ClassicModeLevel7");
