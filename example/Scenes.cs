@@ -178,6 +178,7 @@ public static class Scenes
         var tankBullet = Engine.Prefab("TankBullet");
         tankBullet.AddComponent<AudioSource>();
         tankBullet.AddComponent<Renderer>();
+        tankBullet.AddComponent<TankBulletBehaviour>();
         tank.GetComponent<TankBehaviour>().bulletType = tankBullet;
         level.tank = tank;
         level.tankPoolPrefab = Pool(tank, 3);

@@ -134,6 +134,7 @@ public partial class TankBehaviour : MonoBehaviour
         Vector3 bulletTargetPoint = new Vector3(0f, this.shootTargetHeight, 0f);
         GameObject thisBullet = ((GameObject) UnityEngine.Object.Instantiate(this.bulletType, bulletStartPoint, Quaternion.LookRotation((bulletTargetPoint - bulletStartPoint))));
 		((AudioSource) thisBullet.GetComponent(typeof(AudioSource))).mute = this.settings.IsAudioEnabled ? false : true;
+        ((TankBulletBehaviour) thisBullet.GetComponent(typeof(TankBulletBehaviour))).tank = this;
     }
 
     public virtual bool isPlayerSeeingMe()

@@ -300,6 +300,30 @@ public class CombatTests
     }
 
     [Fact]
+    public void ATanksShotFliesToThePlayerAndHurtsHimByTheTanksDamageAndLeavesNoShell()
+    {
+        Host host = Start("ClassicModeLevel4");
+        var tank = Spawn(Level.tankPool, new Vector3(0, 0, 35)).GetComponent<TankBehaviour>();
+        for (int i = 0; i < 120 * 30 && Count("TankBullet") == 0; i++) host.Frame();
+        float health = Player.health;
+        Assert.Equal(1, Count("TankBullet"));
+        host.Wait(2);
+        Assert.InRange(health - Player.health, tank.minShootDamage, tank.maxShootDamage);
+        Assert.Equal(0, Count("TankBullet"));
+    }
+
+    [Fact]
+    public void ARocketThatBurstsOnAHummerDamagesItByTheRocketsDamage()
+    {
+        Host host = Start("ClassicModeLevel8");
+        var hummer = Spawn(Level.hummerPool, new Vector3(0, 0, 30)).GetComponent<HummerBehaviour>();
+        float health = hummer.health;
+        Switch(host, BZ);
+        ShootAt(host, hummer.transform.position + Vector3.up, 2);
+        Assert.InRange(health - hummer.health, 1000, 1250);
+    }
+
+    [Fact]
     public void AHummerOnTheEighthLevelHitsThePlayerDirectlyAndDiesAndScoresLikeATank()
     {
         Host host = Start("ClassicModeLevel8");

@@ -71,7 +71,7 @@ public class BZBulletController : MonoBehaviour {
 					PrivateBehaviour prvt = c.gameObject.GetComponent(typeof(PrivateBehaviour)) as PrivateBehaviour;
 					prvt.ApplyExplosiveDamage(Random.Range(minDamage, maxDamage), position);
 				}
-				if (c.gameObject.name == "Tank")
+				if (c.gameObject.name == "Tank" || c.gameObject.name == "Hummer")
 					c.gameObject.SendMessage("ApplyDamage", Random.Range(minDamage, maxDamage));
 			}
 			
