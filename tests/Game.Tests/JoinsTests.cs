@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -6,11 +7,15 @@ using Xunit;
 public class JoinsTests
 {
     [Fact]
-    public void AHummerSpawnsAndADeadOneGoesBackToItsOwnPool()
+    public void AHummerSpawnsAfterItsDelayAndADeadOneGoesBackToItsOwnPool()
     {
         Host host = Play.Start("ClassicModeLevel8");
-        host.Wait(0.1f);
         var level = Play.Find<LevelController>();
+        level.privateMinCount = level.privateMaxCount = level.tankMaxCount = 0;
+        foreach (GameObject p in level.privatePool.Unavailable.ToArray()) p.GetComponent<PrivateBehaviour>().ApplyDamage(1000);
+        host.Wait(level.hummerDelay + level.hummerMinTick - 1);
+        Assert.Equal(0, level.GetEntitiyCountOf("Hummer"));
+        host.Wait(level.hummerMaxTick - level.hummerMinTick + 2);
         Assert.Equal(1, level.GetEntitiyCountOf("Hummer"));
         GameObject hummer = level.hummerPool.Unavailable[0];
         Assert.Equal("Hummer", hummer.name);

@@ -154,6 +154,7 @@ public class LevelTests
         host.Wait(0.5f);
         var level = Play.Find<LevelController>();
         level.tankPool.Spawn(new Vector3(0, 0, 70), Quaternion.identity);
+        level.SpawHummer();
         host.Frame();
         Assert.Equal(level.GetEntitiyCountOf("Private") + 2, Textures("hudRadarPointTexture").Count);
         KillPrivates(level);

@@ -348,8 +348,10 @@ public partial class LevelController : MonoBehaviour
 
     public virtual IEnumerator HummerSpawner()
     {
+        yield return new WaitForSeconds(hummerDelay);
         while (true)
         {
+            yield return new WaitForSeconds(UnityEngine.Random.Range(hummerMinTick, hummerMaxTick));
             if (GetEntitiyCountOf("Hummer") < hummerMaxCount)
                 SpawHummer();
             yield return null;
