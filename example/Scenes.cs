@@ -133,7 +133,6 @@ public static class Scenes
         Texts(player);
         Art(player.AddComponent<FontManager>());
         var status = Art(player.AddComponent<StatusController>());
-        status.hudScoreTopHeaderMargin = 0.1f;
         status.hudScoreButtonsDelay = 0.5f;
         status.hudRadarPointSize = 0.08f;
         player.AddComponent<ViewController>();

@@ -50,7 +50,7 @@ public partial class StatusController : MonoBehaviour
 		deadSlowdownLaspe = 3;
 		deadStartSlowdownScale = 0.8f;
 		deadOverlayAlpha = 0.6f;
-		hudScoreTopHeaderMargin = 2000;
+		hudScoreTopHeaderMargin = 0.1f;
 		hudScoreTopContentMargin = 0.05f;
 		hudScoreTopContentIPhoneMargin = 0.04f;
 		hudScoreVerticalContentMargin = 0.025f;
@@ -616,7 +616,7 @@ public partial class StatusController : MonoBehaviour
 		currentY = hudScoreTopHeaderMargin * UnityEngine.Screen.height + hudScoreHeaderHeight * UnityEngine.Screen.height;
 		yield return new WaitForSeconds(1);
 
-		float scoreTopContentMargin = !settings.IsTabletOrDesktopComputer ? hudScoreTopContentIPhoneMargin : hudScoreTopHeaderMargin;
+		float scoreTopContentMargin = !settings.IsTabletOrDesktopComputer ? hudScoreTopContentIPhoneMargin : hudScoreTopContentMargin;
 		float hudScoreContentHeight = hudScoreContentIPadHeight;
 		currentY += scoreTopContentMargin * UnityEngine.Screen.height;
 		new Text(hudScoreLeftSkin, new Rect(0, currentY, UnityEngine.Screen.width / 2, hudScoreContentHeight * UnityEngine.Screen.height), 0.5f, textScore);
@@ -684,8 +684,9 @@ public partial class StatusController : MonoBehaviour
 			new Text(hudScoreLeftSkin, new Rect(0, currentY, UnityEngine.Screen.width / 2, hudScoreContentHeight * UnityEngine.Screen.height), 0.5f, textTanks);
 			new Text(hudScoreRightSkin, new Rect(UnityEngine.Screen.width / 2, currentY, UnityEngine.Screen.width / 2, hudScoreContentHeight * UnityEngine.Screen.height), 0.75f, tanksDestroyed.ToString());
 			currentY += hudScoreContentHeight * UnityEngine.Screen.height;
-			yield return new WaitForSeconds(0.15f + hudScoreButtonsDelay);
+			yield return new WaitForSeconds(0.15f);
 		}
+		yield return new WaitForSeconds(hudScoreButtonsDelay);
 		showScoreButtons = true;
 	}
 

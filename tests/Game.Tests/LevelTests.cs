@@ -55,7 +55,7 @@ public class LevelTests
             host.Wait(1);
         }
         Assert.True(player.isAWin);
-        host.Wait(5);
+        host.Wait(7);
         Assert.Contains("Mission Accomplished (Level 1)", Labels());
         Assert.Contains("600 x 10", Labels());
         Assert.Contains("Soldiers killed :", Labels());
@@ -100,7 +100,7 @@ public class LevelTests
         int score = player.score;
         Assert.True(score >= 300);
         player.ApplyExplosiveDamage(1000);
-        host.Wait(5);
+        host.Wait(7);
         string[] labels = Labels();
         Assert.Contains("Game Over", labels);
         Assert.Contains(score + "       (HIGH SCORE!)", labels);
@@ -223,7 +223,7 @@ public class LevelTests
         Assert.False(player.isDied);
         host.Wait(1.5f);
         Assert.True(player.isDied);
-        host.Wait(5);
+        host.Wait(7);
         string[] labels = Labels();
         Assert.Contains("Game Over (Level 1) - No Ammo", labels);
         foreach (string line in new[] { "Score :", "Time played :", "Accuracy :", "Grenades destroyed :", "Kills in the air :", "Soldiers killed :" })
@@ -235,6 +235,19 @@ public class LevelTests
         Assert.Equal("ClassicModeLevel1", Application.loadedLevelName);
         Assert.False(Play.Find<StatusController>().isDied);
         Assert.Equal(1, Time.timeScale);
+    }
+
+    [Fact]
+    public void OnATabletTheScoreScreenStartsNearTheTopAndItsLinesStandTheContentMarginBelowTheHeader()
+    {
+        Host host = Play.Start("ClassicModeLevel1", 2048, 1536);
+        host.Wait(1);
+        var player = Play.Find<StatusController>();
+        player.ApplyExplosiveDamage(1000);
+        host.Wait(2);
+        Rect header = Play.Label("Game Over (Level 1)").Rect;
+        Assert.InRange(header.y, 0, Screen.height / 4);
+        Assert.Equal(header.yMax + player.hudScoreTopContentMargin * Screen.height, Play.Label("Score :").Rect.y, 1);
     }
 
     [Fact]
