@@ -1710,6 +1710,7 @@ public partial class StatusController : MonoBehaviour
 			{
 				UpdateNotifications();
 			}
+			bool paused = Mathf.Approximately(Time.timeScale, 0);
 			if (Input.GetKeyUp(KeyCode.Escape) || !(Time.timeScale <= 0) && view.isUpTouchIn(hudPauseButtonRect))
 			{
 				if (!(Time.timeSinceLevelLoad <= 3.5f))
@@ -1724,7 +1725,7 @@ public partial class StatusController : MonoBehaviour
 				hudRadarPlayerViewRect = ComputeHUDRadarPlayerViewRect();
 				ComputeHUDRadarPoints();
 			}
-			if (Mathf.Approximately(Time.timeScale, 0))
+			if (paused)
 			{
 				isHomeButtonPressed = view.isTouchIn(ComputeHUDMiddlePauseControlButtonRect());
 				isRestartButtonPressed = view.isTouchIn(ComputeHUDLeftPauseControlButtonRect());

@@ -205,8 +205,9 @@ public class LevelTests
         Assert.Equal(1, Time.timeScale);
         Assert.True(Time.timeSinceLevelLoad < 0.1f);
         host.Wait(4);
-        Engine.ApplicationPause(true);
-        host.Frame();
+        host.Key(KeyCode.Escape);
+        Assert.Equal(0, Time.timeScale);
+        Assert.Equal("ClassicModeLevel1", Application.loadedLevelName);
         TapTexture(host, "hudHomeButtonTexture");
         Assert.Equal("MainMenu", Application.loadedLevelName);
         Assert.Equal(1, Time.timeScale);
