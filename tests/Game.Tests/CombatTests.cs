@@ -234,6 +234,8 @@ public class CombatTests
         Assert.False(box.active);
         Assert.Equal(1, Count("Explosion"));
         Assert.Equal(2, Weapons.hitRatio);
+        host.Wait(1);
+        Assert.Equal(0, Count("Explosion"));
     }
 
     [Fact]

@@ -43,7 +43,7 @@ public class BZBulletController : MonoBehaviour {
 	
 	public virtual void Update() {
 		if (destroyed) {
-			smoke.transform.position += direction * speed / 4 * Time.fixedDeltaTime;
+			smoke.transform.position += direction * speed / 4 * Time.deltaTime;
 		}
 		else
 			smoke.transform.position = transform.position;
@@ -113,7 +113,7 @@ public class BZBulletController : MonoBehaviour {
 				ParticleSystem newGO_1;
 				newGO_1 = (ParticleSystem)Instantiate(explosionSmokeType, hit.point, Quaternion.identity);
 				
-				Destroy(newGO_0, newGO_0.duration+1);
+				Destroy(newGO_0.gameObject, newGO_0.duration+1);
 				Destroy(newGO_1.gameObject, smoke.duration);
 				
 				StartCoroutine_Auto(ExplosionHideCoroutine(newGO_0.gameObject, (int)newGO_0.duration));
