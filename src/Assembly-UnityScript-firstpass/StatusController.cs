@@ -1577,7 +1577,7 @@ public partial class StatusController : MonoBehaviour
 			{
 				weapons.selectedWeapon = leftWeapon;
 			}
-			else if (isRightWeaponEnabled)
+			else if (!(lastSelectProgress < 0) && isRightWeaponEnabled)
 			{
 				weapons.selectedWeapon = rightWeapon;
 			}

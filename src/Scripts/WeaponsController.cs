@@ -113,6 +113,7 @@ public partial class WeaponsController : MonoBehaviour {
 	
 	public void Disable() {
 		StopAllCoroutines();
+		isOnChange = false;
 		wpEnabled = false;
 		HideWeapons();
 	}
