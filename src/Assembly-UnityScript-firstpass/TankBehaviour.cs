@@ -78,7 +78,7 @@ public partial class TankBehaviour : MonoBehaviour
         while (true)
         {
             yield return        this.StartCoroutine_Auto(this.MoveTo(this.NextTargetPosition()))        ;
-            if (((this.transform.position.magnitude < this.minDustTrailDist) && (UnityEngine.Random.value < this.shootProb))) {
+            if (((this.transform.position.magnitude < this.minDistToShoot) && (UnityEngine.Random.value < this.shootProb))) {
                 yield return            this.StartCoroutine_Auto(this.Shoot())            ;
             }
             yield return null;
@@ -249,7 +249,7 @@ public partial class TankBehaviour : MonoBehaviour
         if (health < (maxHealth / 2) && this.smoke.isPlaying == false) {
             this.smoke.Play();
         }
-        if (health < (0)) {
+        if (health <= (0)) {
             this.Die(damage);
         }
     }

@@ -83,7 +83,7 @@ public partial class HummerBehaviour : MonoBehaviour {
 		while (true) {
 	        yield return StartCoroutine(MoveTo(NextTargetPosition()));
 
-	        if (transform.position.magnitude < minDustTrailDist && Random.value < shootProb) {
+	        if (transform.position.magnitude < minDistToShoot && Random.value < shootProb) {
 	            yield return StartCoroutine(Shoot());
             }
 	        yield return null;
@@ -256,7 +256,7 @@ public partial class HummerBehaviour : MonoBehaviour {
 
 		if (health < maxHealth / 2 && !smoke.isPlaying)
 			smoke.Play ();
-		if (health < 0)
+		if (health <= 0)
 			Die(damage);
 	}
 }
