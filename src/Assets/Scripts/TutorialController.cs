@@ -179,6 +179,7 @@ public class TutorialController : LevelController {
 
                 view.getViewPoint().XZAngle = startAngle;
                 currentAngle = 0;
+                lastRotation = startRotation;
             } else if (Mathf.Abs(angleDiff) > 0.00001f) {
                 currentAngle += angleDiff;
                 lastRotation = player.transform.rotation;
