@@ -166,7 +166,7 @@ public partial class StatusController : MonoBehaviour
 		if (settings.shouldShowRevMobAd)
 		{
 			StartCoroutine_Auto(showAdAndPauseIfShown());
-			settings.shouldShowRevMobAd = true;
+			settings.shouldShowRevMobAd = false;
 		}
 	}
 

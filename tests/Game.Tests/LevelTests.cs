@@ -312,15 +312,16 @@ public class LevelTests
     }
 
     [Fact]
-    public void ALevelStartedAfterTheAdLapseAsksForAnAdAndPlaysOnUnpaused()
+    public void ALevelRestartedFromTheScoreScreenAfterTheAdLapseAsksForAnAdAndPlaysOnUnpaused()
     {
         List<string> log = Logs();
         try
         {
             Host host = Play.Start("ClassicModeLevel1");
             host.Wait(31);
-            Engine.ApplicationPause(true);
-            host.Frame();
+            Play.Find<StatusController>().ApplyExplosiveDamage(1000);
+            host.Wait(7);
+            log.Clear();
             TapTexture(host, "hudRestartButtonTexture");
             host.Wait(1);
             Assert.Contains("RevMob: no ad was shown", log);
