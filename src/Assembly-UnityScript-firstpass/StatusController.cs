@@ -1079,7 +1079,7 @@ public partial class StatusController : MonoBehaviour
 		float scaledSize = regionSize * hudRadarSize;
 		float margin = hudPauseButtonMargin * UnityEngine.Screen.width;
 		float x = margin;
-		float y = margin + hudRadarSize;
+		float y = margin + hudRadarTopMargin * UnityEngine.Screen.height;
 		return new Rect(x, y, scaledSize, scaledSize);
 	}
 
