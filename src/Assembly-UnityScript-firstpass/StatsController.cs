@@ -77,10 +77,10 @@ public class StatsController : MonoBehaviour
 			Social.ReportProgress(untouchableAchievementId, 100, success => { if (success) settings.IsUntouchableReported = true; });
 	}
 
-	public virtual void ReportStealAchievement()
+	public virtual void ReportSteelAchievement()
 	{
-		if (!settings.IsStealReported)
-			Social.ReportProgress(steelAchievementId, 100, success => { if (success) settings.IsStealReported = true; });
+		if (!settings.IsSteelReported)
+			Social.ReportProgress(steelAchievementId, 100, success => { if (success) settings.IsSteelReported = true; });
 	}
 
 	public virtual void ReportShooterAchievement()

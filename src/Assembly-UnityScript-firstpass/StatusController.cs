@@ -558,7 +558,7 @@ public partial class StatusController : MonoBehaviour
 				}
 				if (level == stats.steelLevel)
 				{
-					stats.ReportStealAchievement();
+					stats.ReportSteelAchievement();
 				}
 			}
 			if (!(weapons.hitRatio <= stats.shooterRatio))

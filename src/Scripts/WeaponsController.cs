@@ -346,7 +346,7 @@ public partial class WeaponsController : MonoBehaviour {
 		switch (weapon) {
 			case WeaponType.AK: StartCoroutine(AKShootControllerCoroutine()); break;
 			case WeaponType.MG: StartCoroutine(MGShootControllerCoroutine()); break;
-			case WeaponType.BZ: StartCoroutine(BZShootControllerCorouine()); break;
+			case WeaponType.BZ: StartCoroutine(BZShootControllerCoroutine()); break;
 		}
 	}
 	
@@ -418,7 +418,7 @@ public partial class WeaponsController : MonoBehaviour {
 		StartShootCoroutine(to);
 	}
 	
-	public IEnumerator BZShootControllerCorouine () {
+	public IEnumerator BZShootControllerCoroutine () {
 		while (true) {
 			while (status.isShootButtonDown == false) yield return null;
 			if (BZAmmo > 0) {
@@ -573,9 +573,9 @@ public partial class WeaponsController : MonoBehaviour {
     }
     
     public float hitRatio {get{
-        float shots = hitBullets;
-        float hits = shotBullets;
-        if (hits <= 0) return 0;
-        return shots/hits;
+        float hits = hitBullets;
+        float shots = shotBullets;
+        if (shots <= 0) return 0;
+        return hits/shots;
     }}
 }

@@ -13,14 +13,14 @@ public class JoinsTests
         level.privateMinCount = level.privateMaxCount = level.tankMaxCount = 0;
         foreach (GameObject p in level.privatePool.Unavailable.ToArray()) p.GetComponent<PrivateBehaviour>().ApplyDamage(1000);
         host.Wait(level.hummerDelay + level.hummerMinTick - 1);
-        Assert.Equal(0, level.GetEntitiyCountOf("Hummer"));
+        Assert.Equal(0, level.GetEntityCountOf("Hummer"));
         host.Wait(level.hummerMaxTick - level.hummerMinTick + 2);
-        Assert.Equal(1, level.GetEntitiyCountOf("Hummer"));
+        Assert.Equal(1, level.GetEntityCountOf("Hummer"));
         GameObject hummer = level.hummerPool.Unavailable[0];
         Assert.Equal("Hummer", hummer.name);
         hummer.GetComponent<HummerBehaviour>().ApplyDamage(10000);
         host.Wait(12);
-        Assert.Equal(0, level.GetEntitiyCountOf("Hummer"));
+        Assert.Equal(0, level.GetEntityCountOf("Hummer"));
         Assert.DoesNotContain(hummer, level.tankPool.Unavailable);
         Assert.Same(hummer, level.hummerPool.Spawn(Vector3.forward * 70, Quaternion.identity));
         Assert.Same(hummer.GetComponent<HummerBehaviour>(), Play.Find<HummerBehaviour>());
@@ -51,7 +51,7 @@ public class JoinsTests
         Host host = Play.Start("Tutorial");
         host.Wait(0.1f);
         var tutorial = Play.Find<TutorialController>();
-        tutorial.SpawTrainingTank();
+        tutorial.SpawnTrainingTank();
         Assert.Equal(40, tutorial.currentTank.transform.position.magnitude, 1);
         Assert.Equal(900, tutorial.currentTank.GetComponent<TankBehaviour>().health);
     }

@@ -48,7 +48,7 @@ public class LevelTests
         Assert.NotNull(Play.Label("Defeat all enemies"));
         var level = Play.Find<LevelController>();
         var player = Play.Find<StatusController>();
-        Assert.Equal(2, level.GetEntitiyCountOf("Private"));
+        Assert.Equal(2, level.GetEntityCountOf("Private"));
         for (int i = 0; i < 40 && !player.isAWin; i++)
         {
             KillPrivates(level);
@@ -154,9 +154,9 @@ public class LevelTests
         host.Wait(0.5f);
         var level = Play.Find<LevelController>();
         level.tankPool.Spawn(new Vector3(0, 0, 70), Quaternion.identity);
-        level.SpawHummer();
+        level.SpawnHummer();
         host.Frame();
-        Assert.Equal(level.GetEntitiyCountOf("Private") + 2, Textures("hudRadarPointTexture").Count);
+        Assert.Equal(level.GetEntityCountOf("Private") + 2, Textures("hudRadarPointTexture").Count);
         KillPrivates(level);
         level.tankPool.Unavailable[0].GetComponent<TankBehaviour>().ApplyDamage(10001);
         level.privateCount = level.tankCount = 0;

@@ -122,11 +122,11 @@ public partial class LevelController
     {
     }
 
-    public virtual void SpawTrainingBox()
+    public virtual void SpawnTrainingBox()
     {
     }
 
-    public virtual void SpawTrainingTank()
+    public virtual void SpawnTrainingTank()
     {
     }
 

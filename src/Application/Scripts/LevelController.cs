@@ -226,7 +226,7 @@ public partial class LevelController : MonoBehaviour
         return new UnityEngine.Vector3(UnityEngine.Mathf.Sin(angle * Mathf.Deg2Rad) * distance, 0, UnityEngine.Mathf.Cos(angle * Mathf.Deg2Rad) * distance);
     }
 
-    public virtual int GetEntitiyCountOf(string type)
+    public virtual int GetEntityCountOf(string type)
     {
         int count = 0;
         if (type == "AmmoBox")
@@ -283,7 +283,7 @@ public partial class LevelController : MonoBehaviour
         }
     }
 
-    public virtual void SpawPrivate()
+    public virtual void SpawnPrivate()
     {
         if (privateCount > 0)
         {
@@ -300,13 +300,13 @@ public partial class LevelController : MonoBehaviour
     {
         while (true)
         {
-            if (GetEntitiyCountOf("Private") < privateCurrentMaxCount)
-                SpawPrivate();
+            if (GetEntityCountOf("Private") < privateCurrentMaxCount)
+                SpawnPrivate();
             yield return new WaitForSeconds(privateCurrentMaxTick);
         }
     }
 
-    public virtual GameObject SpawTank()
+    public virtual GameObject SpawnTank()
     {
         if (tankCount > 0)
         {
@@ -326,13 +326,13 @@ public partial class LevelController : MonoBehaviour
         while (true)
         {
             yield return new WaitForSeconds(UnityEngine.Random.Range(tankMinTick, tankMaxTick));
-            if (GetEntitiyCountOf("Tank") < tankMaxCount)
-                SpawTank();
+            if (GetEntityCountOf("Tank") < tankMaxCount)
+                SpawnTank();
             yield return null;
         }
     }
 
-    public virtual GameObject SpawHummer()
+    public virtual GameObject SpawnHummer()
     {
         if (hummerCount > 0)
         {
@@ -352,13 +352,13 @@ public partial class LevelController : MonoBehaviour
         while (true)
         {
             yield return new WaitForSeconds(UnityEngine.Random.Range(hummerMinTick, hummerMaxTick));
-            if (GetEntitiyCountOf("Hummer") < hummerMaxCount)
-                SpawHummer();
+            if (GetEntityCountOf("Hummer") < hummerMaxCount)
+                SpawnHummer();
             yield return null;
         }
     }
 
-    public virtual void SpawHealthBox()
+    public virtual void SpawnHealthBox()
     {
         if (healthBoxCount > 0)
         {
@@ -377,12 +377,12 @@ public partial class LevelController : MonoBehaviour
         {
             var timelapse = UnityEngine.Random.Range(healthBoxMinTimeLapse, healthBoxMaxTimeLapse);
             yield return new WaitForSeconds(timelapse);
-            SpawHealthBox();
+            SpawnHealthBox();
             yield return null;
         }
     }
 
-    public virtual void SpawAKAmmoBox()
+    public virtual void SpawnAKAmmoBox()
     {
         if (ammoAKBoxCount > 0)
         {
@@ -402,12 +402,12 @@ public partial class LevelController : MonoBehaviour
         {
             var timelapse = UnityEngine.Random.Range(ammoAKBoxMinTimeLapse, ammoAKBoxMaxTimeLapse);
             yield return new WaitForSeconds(timelapse);
-            SpawAKAmmoBox();
+            SpawnAKAmmoBox();
             yield return null;
         }
     }
 
-    public virtual void SpawMGAmmoBox()
+    public virtual void SpawnMGAmmoBox()
     {
         if (ammoMGBoxCount > 0)
         {
@@ -427,12 +427,12 @@ public partial class LevelController : MonoBehaviour
         {
             var timelapse = UnityEngine.Random.Range(ammoMGBoxMinTimeLapse, ammoMGBoxMaxTimeLapse);
             yield return new WaitForSeconds(timelapse);
-            SpawMGAmmoBox();
+            SpawnMGAmmoBox();
             yield return null;
         }
     }
 
-    public virtual void SpawBZAmmoBox()
+    public virtual void SpawnBZAmmoBox()
     {
         if (ammoBZBoxCount > 0)
         {
@@ -452,7 +452,7 @@ public partial class LevelController : MonoBehaviour
         {
             var timelapse = UnityEngine.Random.Range(ammoBZBoxMinTimeLapse, ammoBZBoxMaxTimeLapse);
             yield return new WaitForSeconds(timelapse);
-            SpawBZAmmoBox();
+            SpawnBZAmmoBox();
             yield return null;
         }
     }

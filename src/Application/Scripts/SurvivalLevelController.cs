@@ -14,10 +14,10 @@ public partial class SurvivalLevelController : LevelController
     {
         float minutes = Mathf.Floor((float)(suvivalTime / 60));
         float seconds = Mathf.Floor((float)(suvivalTime - minutes * 60));
-        string suviveTimeStr = ((seconds >= 10)) ? minutes + ":" + seconds : minutes + ":0" + seconds;
+        string surviveTimeStr = ((seconds >= 10)) ? minutes + ":" + seconds : minutes + ":0" + seconds;
         l18n = this.GetComponent(typeof(L18n)) as L18n;
         player.Notify(l18n.Get("Level") + " " + level);
-        player.Notify(l18n.Get("Survive until") + " " + suviveTimeStr);
+        player.Notify(l18n.Get("Survive until") + " " + surviveTimeStr);
         player.levelIsSurvival = true;
         player.hudSurviveTimeEnabled = true;
     }

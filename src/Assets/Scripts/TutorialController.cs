@@ -74,7 +74,7 @@ public class TutorialController : LevelController {
             arrow.Hide();
     }
 
-    public override void SpawTrainingBox() {
+    public override void SpawnTrainingBox() {
         Vector3 p = player.transform.rotation * Vector3.forward * 20 + Vector3.up * 15;
         box = Instantiate(trainingBox, p, trainingBox.transform.rotation) as GameObject;
         box.SetActiveRecursively(true);
@@ -82,9 +82,9 @@ public class TutorialController : LevelController {
         trainingBoxes.Add(box);
     }
 
-    public override void SpawTrainingTank() {
+    public override void SpawnTrainingTank() {
         tankCount = 1;
-        currentTank = SpawTank();
+        currentTank = SpawnTank();
 
         currentTank.transform.position = currentTank.transform.position.normalized * 40;
         (currentTank.GetComponent(typeof(TankBehaviour)) as TankBehaviour).health = 900;
@@ -234,7 +234,7 @@ public class TutorialController : LevelController {
 
         /* Configuration */
         yield return StartCoroutine(ShowMessage(l18n.Get("There are 2 controller modes, with a pad that is displayed on the screen when you press, which is called \"Beginner Mode\" in the settings, or pressing on the screen to look around. You can change the settings and start the tutorial again to try them.")));
-        SpawTrainingBox();
+        SpawnTrainingBox();
         yield return new WaitForSeconds(1);
 
         /* Movement around */
@@ -268,7 +268,7 @@ public class TutorialController : LevelController {
 
         (trainingBoxes[0].GetComponent(typeof(BoxBehaviour)) as BoxBehaviour).Hit();
         trainingBoxes.RemoveAt(0);
-        SpawTrainingBox();
+        SpawnTrainingBox();
 
         yield return StartCoroutine(WaitUntilBoxDestroyed());
         yield return new WaitForSeconds(1);
@@ -287,7 +287,7 @@ public class TutorialController : LevelController {
 
         weapons.BZEnabled = true;
         weapons.BZAmmo = weapons.BZMaxAmmo;
-        SpawTrainingTank();
+        SpawnTrainingTank();
         
         yield return StartCoroutine(WaitUntilTankDestroyed());
         yield return new WaitForSeconds(1);

@@ -32,9 +32,9 @@ public partial class ViewController : MonoBehaviour {
 	private Vector2 inertia;
 	
 	private Touch currentTouch;
-	private bool touchLooked = false;
+	private bool touchLocked = false;
 
-	private bool isSwipeTouchLooked;
+	private bool isSwipeTouchLocked;
 	private Touch swipeTouch;
 	
 	public bool vwEnabled = true;
@@ -62,7 +62,7 @@ public partial class ViewController : MonoBehaviour {
 	
 	public virtual void Awake() {
 		useGUILayout = false;
-		touchLooked = false;
+		touchLocked = false;
 		status = gameObject.GetComponent(typeof(StatusController)) as StatusController;
 		yOrigin = transform.position.y;
 		viewPoint = new ViewPoint(topLimit, bottomLimit);
@@ -100,9 +100,9 @@ public partial class ViewController : MonoBehaviour {
 	}
 	
 	public virtual void UpdateSwipeTouch() {
-		if (isSwipeTouchLooked) {
+		if (isSwipeTouchLocked) {
 			if (swipeTouch.phase == TouchPhase.Ended) {
-				isSwipeTouchLooked = false;
+				isSwipeTouchLocked = false;
 				return;
 			}
 			
@@ -128,7 +128,7 @@ public partial class ViewController : MonoBehaviour {
 		var targetTouches = new UnityScript.Lang.Array();
 		
 		foreach (Touch touch in Input.touches) {
-			if (isSwipeTouchLooked && touch.Equals(swipeTouch)) {
+			if (isSwipeTouchLocked && touch.Equals(swipeTouch)) {
 				continue;
 			}
 	
@@ -140,7 +140,7 @@ public partial class ViewController : MonoBehaviour {
 	}
 	
 	
-	public virtual bool isTouchLooked {
+	public virtual bool isTouchLocked {
 		get { 
 			if (Mathf.Approximately(Time.timeScale, 0f)) {
 				return false;
@@ -148,9 +148,9 @@ public partial class ViewController : MonoBehaviour {
 			
 			UnityScript.Lang.Array targetTouches = getTargetTouches();
 		
-			if (touchLooked) {
+			if (touchLocked) {
 				if (targetTouches.length == 0) {
-					touchLooked = false; 
+					touchLocked = false; 
 					status.DrawViewPad = false;
 				}
 				else {
@@ -179,7 +179,7 @@ public partial class ViewController : MonoBehaviour {
 								if (!status.HudSelectButtonRect.Contains(pos)) {
 									status.UpdateViewPad = true;
 									status.DrawViewPad = true;
-									touchLooked = true;
+									touchLocked = true;
 									currentTouch = targetTouch;
 								}
 							}
@@ -188,7 +188,7 @@ public partial class ViewController : MonoBehaviour {
 				}
 			}
 			
-			return touchLooked;
+			return touchLocked;
 		}
 	}
 	
@@ -215,7 +215,7 @@ public partial class ViewController : MonoBehaviour {
 	
 	public virtual bool isTargetTouchBeginnerMode {
 		get { 		
-			bool r = isTouchLooked;
+			bool r = isTouchLocked;
 			if (r) {
 				r = targetRegion.Contains(touchPosition);
 			}
@@ -225,24 +225,24 @@ public partial class ViewController : MonoBehaviour {
 	}
 	
 	public virtual bool isTargetTouch {
-		get { return isTouchLooked; }
+		get { return isTouchLocked; }
 	}
 
 	public virtual Vector2 swipePosition {
-		get { return !isSwipeTouchLooked ? new Vector2(0.0f, 0.0f) : swipeTouch.position; }
+		get { return !isSwipeTouchLocked ? new Vector2(0.0f, 0.0f) : swipeTouch.position; }
 	}
 
 	public virtual bool isCurrentSwipeActive {
-		get { return isSwipeTouchLooked; }
+		get { return isSwipeTouchLocked; }
 	}
 
 	public virtual bool IsNewSwipeIn(Rect where) {
-		if (!isSwipeTouchLooked) {
+		if (!isSwipeTouchLocked) {
 			foreach (Touch touch in Input.touches) {
 				Vector2 position = new Vector2(touch.position.x, Screen.height - touch.position.y);
 				if (touch.phase == TouchPhase.Began) {
 					if (where.Contains(position)) {
-						isSwipeTouchLooked = true;
+						isSwipeTouchLocked = true;
 						swipeTouch = touch;
 						return true;
 					}
@@ -254,7 +254,7 @@ public partial class ViewController : MonoBehaviour {
 
 	public virtual bool isTouchIn(Rect where) {
 		foreach (Touch touch in Input.touches) {
-			if (isSwipeTouchLooked && touch.Equals(swipeTouch)) {
+			if (isSwipeTouchLocked && touch.Equals(swipeTouch)) {
 				continue;
 			}
 
@@ -270,7 +270,7 @@ public partial class ViewController : MonoBehaviour {
 	
 	public virtual bool isUpTouchIn(Rect where) {
 		foreach (Touch touch in Input.touches) {
-			if (isSwipeTouchLooked && touch.Equals(swipeTouch)) {
+			if (isSwipeTouchLocked && touch.Equals(swipeTouch)) {
 				continue;
 			}
 
@@ -320,7 +320,7 @@ public partial class ViewController : MonoBehaviour {
 	}
 	
 	public virtual void updateBeginnerModePosition() {
-		if (isTouchLooked) {
+		if (isTouchLocked) {
 			float moveValue = 0;
 			
 			if (!targetRegion.Contains(movementVector)) {

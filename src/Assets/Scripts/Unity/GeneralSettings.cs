@@ -403,7 +403,7 @@ public class GeneralSettings
 			PlayerPrefs.Save ();
 		}
 	}
-	public virtual bool IsStealReported
+	public virtual bool IsSteelReported
 	{
 		get { return PlayerPrefs.HasKey (STEEL_ACHIEVEMENT_KEY) && PlayerPrefs.GetInt (STEEL_ACHIEVEMENT_KEY) == 1; }
 		set
