@@ -57,11 +57,11 @@ public partial class ShellBehaviour : MonoBehaviour
     {
         if (!this.hit)
         {
-          if ((this.transform.position.y > -1f) != true)
+          if (!(this.transform.position.y > -1f))
           {
             this.player.ApplyExplosiveDamage(UnityEngine.Random.Range(this.minDamage, this.maxDamage));
             this.shellExplosionSound = ((GameObject) UnityEngine.Object.Instantiate(this.shellExplosionSoundType, this.shellExplosionSoundType.transform.position, Quaternion.identity));
-			((AudioSource) this.shellExplosionSound.GetComponent(typeof(AudioSource))).mute = this.settings.IsAudioEnabled ? false : true;
+			((AudioSource) this.shellExplosionSound.GetComponent(typeof(AudioSource))).mute = !this.settings.IsAudioEnabled;
             UnityEngine.Object.Destroy(this.shellExplosionSound, this.shellSoundOut);
             this.rigidbody.isKinematic = true;
             this.level.shellPool.Unspawn(this.gameObject);
@@ -75,10 +75,10 @@ public partial class ShellBehaviour : MonoBehaviour
         {
             this.hit = true;
             ParticleSystem explosion = ((ParticleSystem) UnityEngine.Object.Instantiate(this.explosionType, this.transform.position, Quaternion.identity));
-            ((AudioSource) explosion.GetComponent(typeof(AudioSource))).mute = this.settings.IsAudioEnabled ? false : true;
+            ((AudioSource) explosion.GetComponent(typeof(AudioSource))).mute = !this.settings.IsAudioEnabled;
             this.renderer.enabled = false;
             this.shellExplosionSound = ((GameObject) UnityEngine.Object.Instantiate(this.shellExplosionSoundType, this.shellExplosionSoundType.transform.position, Quaternion.identity));
-			((AudioSource) this.shellExplosionSound.GetComponent(typeof(AudioSource))).mute = this.settings.IsAudioEnabled ? false : true;
+			((AudioSource) this.shellExplosionSound.GetComponent(typeof(AudioSource))).mute = !this.settings.IsAudioEnabled;
             this.player.ReportDestroyedShell();
             UnityEngine.Object.Destroy(explosion.gameObject, this.explosionType.duration);
             UnityEngine.Object.Destroy(this.shellExplosionSound, this.shellSoundOut);

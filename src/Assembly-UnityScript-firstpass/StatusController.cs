@@ -102,16 +102,7 @@ public partial class StatusController : MonoBehaviour
 		hudRadarPointRects = new ArrayList();
 		revmob = RevMob.Start(settings.revMobAppIDs, "Player");
 		AudioSource audioSource = (AudioSource)UnityEngine.Object.FindObjectOfType(typeof(AudioSource));
-		bool mute;
-		if (!settings.IsMusicEnabled)
-		{
-			mute = true;
-		}
-		else
-		{
-			mute = false;
-		}
-		audioSource.mute = mute;
+		audioSource.mute = !settings.IsMusicEnabled;
 		AudioListener.volume = 1;
 		stats = (StatsController)GetComponent(typeof(StatsController));
 		view = (ViewController)GetComponent(typeof(ViewController));
@@ -269,9 +260,8 @@ public partial class StatusController : MonoBehaviour
 				Vector2 p = new Vector2(hudNotificationRect.x + hudNotificationRect.width / 2, hudNotificationRect.y + hudNotificationRect.height / 2);
 				float scale = Mathf.Max(hudNotificationMaxScale * opacity, 1);
 				GUIUtility.ScaleAroundPivot(new Vector2(scale, scale), p);
-				float newAlpha = 1 - opacity;
 				Color color = GUI.color;
-				color.a = newAlpha;
+				color.a = 1 - opacity;
 				GUI.color = color;
 				GUI.Label(hudNotificationRect, notification);
 			}
@@ -282,12 +272,10 @@ public partial class StatusController : MonoBehaviour
 			else
 			{
 				opacity = (delta - (hudNotificationShowLapse + hudNotificationLapse)) / hudNotificationShowLapse;
-				Rect moveRect = hudNotificationRect;
-				float newMoveAlpha = 1 - opacity;
 				Color color2 = GUI.color;
-				color2.a = newMoveAlpha;
+				color2.a = 1 - opacity;
 				GUI.color = color2;
-				GUI.Label(moveRect, notification);
+				GUI.Label(hudNotificationRect, notification);
 			}
 		}
 		GUI.skin = priorSkin;
@@ -365,33 +353,30 @@ public partial class StatusController : MonoBehaviour
 
 	public virtual void DrawHUDBloodAt(Position position, float alpha)
 	{
-		Rect rect;
-		rect = new Rect();
+		Rect rect = new Rect();
 		Matrix4x4 priorMatrix = GUI.matrix;
 		float priorAlpha = GUI.color.a;
-		Position side = position;
-		if (side == Position.Top)
+		if (position == Position.Top)
 		{
 			rect = new Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height * hudBloodHeight);
 		}
-		else if (side == Position.Right)
+		else if (position == Position.Right)
 		{
 			rect = new Rect(UnityEngine.Screen.width - UnityEngine.Screen.height, UnityEngine.Screen.height, UnityEngine.Screen.height, UnityEngine.Screen.width * hudBloodWidth);
 			GUIUtility.RotateAroundPivot(90, new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height));
 		}
-		else if (side == Position.Bottom)
+		else if (position == Position.Bottom)
 		{
 			rect = new Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height * hudBloodHeight);
 			GUIUtility.RotateAroundPivot(180, new Vector2(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2));
 		}
-		else if (side == Position.Left)
+		else if (position == Position.Left)
 		{
 			rect = new Rect(0, UnityEngine.Screen.height, UnityEngine.Screen.height, UnityEngine.Screen.width * hudBloodWidth);
 			GUIUtility.RotateAroundPivot(-90, new Vector2(0, UnityEngine.Screen.height));
 		}
-		float newAlpha = alpha;
 		Color color = GUI.color;
-		color.a = newAlpha;
+		color.a = alpha;
 		GUI.color = color;
 		GUI.DrawTexture(rect, hudBloodTexture);
 		GUI.matrix = priorMatrix;
@@ -429,9 +414,8 @@ public partial class StatusController : MonoBehaviour
 		if (!(hudFlashAlpha <= 0))
 		{
 			float priorAlpha = GUI.color.a;
-			float newAlpha = hudFlashAlpha;
 			Color color = GUI.color;
-			color.a = newAlpha;
+			color.a = hudFlashAlpha;
 			GUI.color = color;
 			GUI.DrawTexture(new Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height), hudFlahsTexture);
 			hudFlashAlpha -= Time.deltaTime / hudFlashLifetime;
@@ -750,18 +734,17 @@ public partial class StatusController : MonoBehaviour
 
 	public virtual void LoadAmmo(WeaponsController.WeaponType type, float ammo)
 	{
-		WeaponsController.WeaponType weapon = type;
-		if (weapon == WeaponsController.WeaponType.AK)
+		if (type == WeaponsController.WeaponType.AK)
 		{
 			weapons.AKAmmo = Mathf.Min(weapons.AKAmmo + ammo, weapons.AKMaxAmmo);
 			Notify(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(textAKAmmo, " (+"), ammo), ")"));
 		}
-		else if (weapon == WeaponsController.WeaponType.MG)
+		else if (type == WeaponsController.WeaponType.MG)
 		{
 			weapons.MGAmmo = Mathf.Min(weapons.MGAmmo + ammo, weapons.MGMaxAmmo);
 			Notify(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(textMGAmmo, " (+"), ammo), ")"));
 		}
-		else if (weapon == WeaponsController.WeaponType.BZ)
+		else if (type == WeaponsController.WeaponType.BZ)
 		{
 			weapons.BZAmmo = Mathf.Min(weapons.BZAmmo + ammo, weapons.BZMaxAmmo);
 			Notify(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(textBZAmmo, " (+"), ammo), ")"));
@@ -842,19 +825,19 @@ public partial class StatusController : MonoBehaviour
 		return new Rect(x, y, size, size);
 	}
 
-	public virtual object DrawViewPad
+	public virtual bool DrawViewPad
 	{
 		set
 		{
-			drawViewPad = RuntimeServices.UnboxBoolean(value);
+			drawViewPad = value;
 		}
 	}
 
-	public virtual object UpdateViewPad
+	public virtual bool UpdateViewPad
 	{
 		set
 		{
-			updateViewPad = RuntimeServices.UnboxBoolean(value);
+			updateViewPad = value;
 		}
 	}
 
@@ -880,8 +863,7 @@ public partial class StatusController : MonoBehaviour
 			hudViewPadRect = ComputeHUDViewPadRect(offset.x, UnityEngine.Screen.height - offset.y);
 			updateViewPad = false;
 		}
-		Vector2 increment;
-		increment = default(Vector2);
+		Vector2 increment = default(Vector2);
 		Vector2 center = hudViewPadRect.center;
 		float padRadius = hudViewPadRect.width / 2;
 		if (isContainedInCircle(touchPosition.x, UnityEngine.Screen.height - touchPosition.y, center.x, center.y, padRadius))
@@ -938,8 +920,7 @@ public partial class StatusController : MonoBehaviour
 			}
 			if (weapons.isChangeWeaponEnabled)
 			{
-				Vector2 guiTouchPos;
-				guiTouchPos = new Vector2();
+				Vector2 guiTouchPos = new Vector2();
 				int i = 0;
 				Touch[] touches = Input.touches;
 				for (int j = touches.Length; i < j; i++)
@@ -965,8 +946,7 @@ public partial class StatusController : MonoBehaviour
 			{
 				return false;
 			}
-			Vector2 guiTouchPos;
-			guiTouchPos = new Vector2();
+			Vector2 guiTouchPos = new Vector2();
 			int i = 0;
 			Touch[] touches = Input.touches;
 			for (int j = touches.Length; i < j; i++)
@@ -994,9 +974,8 @@ public partial class StatusController : MonoBehaviour
 			else
 			{
 				float priorAlpha = GUI.color.a;
-				float newAlpha = hudShootButtonDisabledAlpha;
 				Color color = GUI.color;
-				color.a = newAlpha;
+				color.a = hudShootButtonDisabledAlpha;
 				GUI.color = color;
 				GUI.DrawTexture(hudShootButtonRect, hudShootButtonTexture);
 				Color color2 = GUI.color;
@@ -1057,11 +1036,11 @@ public partial class StatusController : MonoBehaviour
 		score += points;
 	}
 
-	public virtual object HudRadarEnabled
+	public virtual bool HudRadarEnabled
 	{
 		set
 		{
-			hudRadarEnabled = RuntimeServices.UnboxBoolean(value);
+			hudRadarEnabled = value;
 		}
 	}
 
@@ -1086,7 +1065,7 @@ public partial class StatusController : MonoBehaviour
 	public virtual Rect ComputeHUDRadarPlayerViewRect()
 	{
 		Vector3 viewForward = Camera.main.transform.forward;
-		hudRadarPlayerViewAngle = Mathf.Atan2(viewForward.x, viewForward.z) * (180 / Mathf.PI);
+		hudRadarPlayerViewAngle = Mathf.Atan2(viewForward.x, viewForward.z) * Mathf.Rad2Deg;
 		if (!(hudRadarPlayerViewAngle >= 0))
 		{
 			hudRadarPlayerViewAngle = 360f + hudRadarPlayerViewAngle;
@@ -1124,14 +1103,14 @@ public partial class StatusController : MonoBehaviour
 				o = RuntimeServices.Coerce(o, typeof(GameObject));
 			}
 			GameObject item = (GameObject)o;
-			if (item != (GameObject)null && item.gameObject.active && (item.name == "Private" && !((PrivateBehaviour)item.GetComponent(typeof(PrivateBehaviour))).dead || (item.name == "Tank" && !((TankBehaviour)item.GetComponent(typeof(TankBehaviour))).dead || item.name == "Hummer" && !((HummerBehaviour)item.GetComponent(typeof(HummerBehaviour))).dead)))
+			if (item != null && item.gameObject.active && (item.name == "Private" && !((PrivateBehaviour)item.GetComponent(typeof(PrivateBehaviour))).dead || (item.name == "Tank" && !((TankBehaviour)item.GetComponent(typeof(TankBehaviour))).dead || item.name == "Hummer" && !((HummerBehaviour)item.GetComponent(typeof(HummerBehaviour))).dead)))
 			{
 				Vector2 tpos = new Vector2(item.transform.position.z, item.transform.position.x);
 				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, item);
 				Vector2 cpos = new Vector2(Camera.main.transform.position.z, Camera.main.transform.position.x);
-				Vector2 dra = tpos - cpos;
-				Vector2 drr = dra * (hudRadarRect.width / 2) * hudRadarRealSizePercentage / maxSpriteDistance;
-				hudRadarPointRects.Add(new Rect(center.x - pointSize / 2 + drr.x, UnityEngine.Screen.height - (UnityEngine.Screen.height - center.y) - pointSize / 2 + drr.y, pointSize, pointSize));
+				Vector2 offset = tpos - cpos;
+				Vector2 radarOffset = offset * (hudRadarRect.width / 2) * hudRadarRealSizePercentage / maxSpriteDistance;
+				hudRadarPointRects.Add(new Rect(center.x - pointSize / 2 + radarOffset.x, UnityEngine.Screen.height - (UnityEngine.Screen.height - center.y) - pointSize / 2 + radarOffset.y, pointSize, pointSize));
 			}
 		}
 	}
@@ -1316,8 +1295,7 @@ public partial class StatusController : MonoBehaviour
 	{
 		get
 		{
-			WeaponsController.WeaponType selected;
-			selected = default(WeaponsController.WeaponType);
+			WeaponsController.WeaponType selected = default(WeaponsController.WeaponType);
 			WeaponsController.WeaponType current = weapons.selectedWeapon;
 			if (current == WeaponsController.WeaponType.AK)
 			{
@@ -1339,8 +1317,7 @@ public partial class StatusController : MonoBehaviour
 	{
 		get
 		{
-			WeaponsController.WeaponType selected;
-			selected = default(WeaponsController.WeaponType);
+			WeaponsController.WeaponType selected = default(WeaponsController.WeaponType);
 			WeaponsController.WeaponType current = weapons.selectedWeapon;
 			if (current == WeaponsController.WeaponType.AK)
 			{
@@ -1361,16 +1338,15 @@ public partial class StatusController : MonoBehaviour
 	public virtual Texture GetWeaponThumbnail(WeaponsController.WeaponType weapon)
 	{
 		Texture res = null;
-		WeaponsController.WeaponType current = weapon;
-		if (current == WeaponsController.WeaponType.AK)
+		if (weapon == WeaponsController.WeaponType.AK)
 		{
 			res = hudSelectAKThumbnail;
 		}
-		else if (current == WeaponsController.WeaponType.MG)
+		else if (weapon == WeaponsController.WeaponType.MG)
 		{
 			res = hudSelectMGThumbnail;
 		}
-		else if (current == WeaponsController.WeaponType.BZ)
+		else if (weapon == WeaponsController.WeaponType.BZ)
 		{
 			res = hudSelectBZThumbnail;
 		}
@@ -1435,9 +1411,8 @@ public partial class StatusController : MonoBehaviour
 		if (!(swipeRatio > hudSelectArrowHideAtSwipeRatio) && !areArrowsHidden)
 		{
 			float priorAlpha = GUI.color.a;
-			float newAlpha = 1 - swipeRatio / hudSelectArrowHideAtSwipeRatio;
 			Color color = GUI.color;
-			color.a = newAlpha;
+			color.a = 1 - swipeRatio / hudSelectArrowHideAtSwipeRatio;
 			GUI.color = color;
 			if (isLeftWeaponEnabled)
 			{
@@ -1462,12 +1437,10 @@ public partial class StatusController : MonoBehaviour
 		if (!(swipeRatio > hudSelectedThumbnailSwipeRatio))
 		{
 			float priorAlpha = GUI.color.a;
-			Rect rect;
-			float newAlpha = 1 - swipeRatio / hudSelectedThumbnailSwipeRatio;
 			Color color = GUI.color;
-			color.a = newAlpha;
+			color.a = 1 - swipeRatio / hudSelectedThumbnailSwipeRatio;
 			GUI.color = color;
-			rect = ComputeHUDSelectedWeaponThumbnail();
+			Rect rect = ComputeHUDSelectedWeaponThumbnail();
 			rect.y = rect.y + hudSelectButtonRect.height * swipeRatio / hudSelectedThumbnailSwipeRatio / 2;
 			GUI.DrawTexture(rect, GetWeaponThumbnail(weapons.selectedWeapon));
 			Color color2 = GUI.color;
@@ -1532,9 +1505,8 @@ public partial class StatusController : MonoBehaviour
 	public virtual void DrawHUDSelectDisabled()
 	{
 		float priorAlpha = GUI.color.a;
-		float newAlpha = hudSelectDisabledAlpha;
 		Color color = GUI.color;
-		color.a = newAlpha;
+		color.a = hudSelectDisabledAlpha;
 		GUI.color = color;
 		GUI.DrawTexture(ComputeHUDSelectedWeaponThumbnail(), GetWeaponThumbnail(weapons.selectedWeapon));
 		GUI.DrawTexture(hudSelectButtonRect, hudSelectButtonTexture);
@@ -1611,9 +1583,7 @@ public partial class StatusController : MonoBehaviour
 	{
 		float size = hudPauseControlButtonsSize * UnityEngine.Screen.width;
 		float x;
-		x = default(float);
 		float y;
-		y = default(float);
 		if (died && !isAWin)
 		{
 			x = UnityEngine.Screen.width / 2 + size * 0.25f;
@@ -1636,9 +1606,7 @@ public partial class StatusController : MonoBehaviour
 	{
 		float size = hudPauseControlButtonsSize * UnityEngine.Screen.width;
 		float x;
-		x = default(float);
 		float y;
-		y = default(float);
 		if (died && !isAWin)
 		{
 			x = UnityEngine.Screen.width / 2 - size * 1.25f;
@@ -1661,9 +1629,7 @@ public partial class StatusController : MonoBehaviour
 	{
 		float size = hudPauseControlButtonsSize * UnityEngine.Screen.width;
 		float x;
-		x = default(float);
 		float y;
-		y = default(float);
 		if (isAWin)
 		{
 			x = UnityEngine.Screen.width / 2 + size * 0.75f;
@@ -1854,9 +1820,8 @@ public partial class StatusController : MonoBehaviour
 		{
 			Texture hudDeadOverlay = !isAWin ? deadHudOverlay : winHudOverlay;
 			float priorAlpha = GUI.color.a;
-			float newAlpha = deadOverlayAlpha;
 			Color color = GUI.color;
-			color.a = newAlpha;
+			color.a = deadOverlayAlpha;
 			GUI.color = color;
 			GUI.DrawTexture(new Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height), hudDeadOverlay);
 			Color color2 = GUI.color;

@@ -89,9 +89,8 @@ public partial class TankBehaviour : MonoBehaviour
     {
         this.dustTrail.transform.position = this.transform.position;
         this.dustTrail.transform.rotation = this.trailRotation;
-        float alpha = this.trailAlpha;
         Color newColor = this.dustTrail.startColor;
-        newColor.a = alpha;
+        newColor.a = this.trailAlpha;
         this.dustTrail.startColor = newColor;
         this.smoke.transform.position = this.transform.position;
     }
@@ -133,7 +132,7 @@ public partial class TankBehaviour : MonoBehaviour
         Vector3 bulletStartPoint = this.transform.TransformPoint(this.shootPointDelta);
         Vector3 bulletTargetPoint = new Vector3(0f, this.shootTargetHeight, 0f);
         GameObject thisBullet = ((GameObject) UnityEngine.Object.Instantiate(this.bulletType, bulletStartPoint, Quaternion.LookRotation((bulletTargetPoint - bulletStartPoint))));
-		((AudioSource) thisBullet.GetComponent(typeof(AudioSource))).mute = this.settings.IsAudioEnabled ? false : true;
+		((AudioSource) thisBullet.GetComponent(typeof(AudioSource))).mute = !this.settings.IsAudioEnabled;
         ((TankBulletBehaviour) thisBullet.GetComponent(typeof(TankBulletBehaviour))).tank = this;
     }
 
@@ -189,7 +188,7 @@ public partial class TankBehaviour : MonoBehaviour
         {
             Vector3 position = (this.transform.position + Vector3.Cross(UnityEngine.Random.onUnitSphere, (this.collider.bounds.extents * 0.65f)));
             ParticleSystem explosion = ((ParticleSystem) UnityEngine.Object.Instantiate(this.explosionType, position, this.explosionType.transform.rotation));
-            ((AudioSource) explosion.GetComponent(typeof(AudioSource))).mute = this.settings.IsAudioEnabled ? false : true;
+            ((AudioSource) explosion.GetComponent(typeof(AudioSource))).mute = !this.settings.IsAudioEnabled;
             explosion.transform.localScale = (explosion.transform.localScale * 1.5f);
             UnityEngine.Object.Destroy(explosion.gameObject, explosion.duration);
             remainingExplosions--;
@@ -202,7 +201,7 @@ public partial class TankBehaviour : MonoBehaviour
     {
         get
         {
-            return Quaternion.LookRotation((this.transform.rotation * (Vector3.forward * (float)(-1))));
+            return Quaternion.LookRotation((this.transform.rotation * (Vector3.forward * -1f)));
         }
     }
 

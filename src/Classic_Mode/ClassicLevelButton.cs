@@ -70,25 +70,25 @@ public class ClassicLevelButton
 
     void ComputeRect()
     {
-        float un = buttonSize * Screen.height;
+        float size = buttonSize * Screen.height;
         float left = leftMargin * Screen.width;
         float top = topMargin * Screen.height;
         float padx = padding * Screen.width;
         int posRow = (this.level - 1) % rowItems;
         int posCol = (this.level - 1) / rowItems;
-        float posx = left + posRow * un + posRow * padx;
-        float posy = top + posCol * un + posCol * padx;
-        this.rect = new Rect(posx, posy, un, un);
+        float posx = left + posRow * size + posRow * padx;
+        float posy = top + posCol * size + posCol * padx;
+        this.rect = new Rect(posx, posy, size, size);
     }
 
     Rect ComputeStarRect(int rowStar)
     {
-        float un = starSize * Screen.height;
+        float size = starSize * Screen.height;
         float left = starLeftMargin * Screen.width;
         float top = starTopMargin * Screen.height;
         float posx = this.rect.x + left + rowStar * starPadding;
         float posy = this.rect.y + this.rect.height + top;
-        return new Rect(posx, posy, un, un);
+        return new Rect(posx, posy, size, size);
     }
 
     public virtual bool Update()
@@ -111,9 +111,7 @@ public class ClassicLevelButton
         GUISkin originalSkin = GUI.skin;
         float alpha = !this.enabled ? Mathf.Min(0.15f, originalAlpha) : originalAlpha;
         Color tempColor = GUI.color;
-        float temp;
-        temp = alpha;
-        tempColor.a = temp;
+        tempColor.a = alpha;
         GUI.color = tempColor;
         GUI.skin = !this.isHover ? defaultSkin : pressedSkin;
         Texture t = !this.isHover ? defaultTexture : pressedTexture;
@@ -124,8 +122,7 @@ public class ClassicLevelButton
             GUI.DrawTexture(this.starRects[i], i < this.starsAchieved ? starAchievedTexture : starNotAchievedTexture);
         }
         GUI.skin = originalSkin;
-        temp = originalAlpha;
-        tempColor.a = temp;
+        tempColor.a = originalAlpha;
         GUI.color = tempColor;
     }
 }

@@ -277,9 +277,8 @@ public partial class WeaponsController : MonoBehaviour {
         if (shootLight) {
             shootLight.transform.position = transform.position + transform.rotation * Vector3.forward;
             // Se toma la altura de la luz y se lleva a la misma altura que el player, de modo que no ilumine desde arriba.
-            float shootLightPositionY = player.transform.position.y;
             Vector3 shootLightPosition = shootLight.transform.position;
-            shootLightPosition.y = shootLightPositionY;
+            shootLightPosition.y = player.transform.position.y;
             shootLight.transform.position = shootLightPosition;
         }
         
@@ -471,7 +470,7 @@ public partial class WeaponsController : MonoBehaviour {
 		
 		//Mute Sound
         AudioSource audio = (AudioSource) bullet.GetComponent(typeof(AudioSource));
-		audio.mute = settings.IsAudioEnabled ? false : true;
+		audio.mute = !settings.IsAudioEnabled;
         
         (bullet.GetComponent(typeof(BZBulletController)) as BZBulletController).weapons = this;
 		shotBullets++;
@@ -514,7 +513,7 @@ public partial class WeaponsController : MonoBehaviour {
 		
 		//Mute Sound
         AudioSource audio = (AudioSource) bullet.GetComponent(typeof(AudioSource));
-		audio.mute = settings.IsAudioEnabled ? false : true;
+		audio.mute = !settings.IsAudioEnabled;
         
         (bullet.GetComponent(typeof(AKMGBulletBehaviour)) as AKMGBulletBehaviour).weapons = this;
 		shotBullets++;
@@ -546,7 +545,7 @@ public partial class WeaponsController : MonoBehaviour {
 		
 			//Mute Sound
 	        AudioSource audio = (AudioSource) bullet.GetComponent(typeof(AudioSource));
-			audio.mute = settings.IsAudioEnabled ? false : true;
+			audio.mute = !settings.IsAudioEnabled;
 	        
 	        shotBullets++;
 	        

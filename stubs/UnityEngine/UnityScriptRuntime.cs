@@ -22,11 +22,6 @@ namespace Boo.Lang.Runtime
         {
             return object.Equals(a, b);
         }
-
-        public static bool UnboxBoolean(object value)
-        {
-            return (bool)value;
-        }
     }
 }
 

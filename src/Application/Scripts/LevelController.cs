@@ -69,24 +69,24 @@ public partial class LevelController : MonoBehaviour
         if (settings.IsOldDevice)
         {
             Light[] lights = (Light[])GameObject.FindObjectsOfType(typeof(Light));
-            Light Sun = null;
+            Light sun = null;
             for (int i = 0; i < lights.Length; i++)
-                if ((lights[i] as Light).gameObject.name == "Sun")
-                    Sun = (lights[i] as Light);
-            if ((bool)Sun)
-                Sun.flare = null;
-            var s1 = Shader.Find("Mobile/Bumped Diffuse");
-            var s2 = Shader.Find("Mobile/Diffuse");
+                if (lights[i].gameObject.name == "Sun")
+                    sun = lights[i];
+            if (sun)
+                sun.flare = null;
+            var bumpedShader = Shader.Find("Mobile/Bumped Diffuse");
+            var diffuseShader = Shader.Find("Mobile/Diffuse");
             var gameObjects = (GameObject[])GameObject.FindObjectsOfType(typeof(GameObject));
             for (int i = 0; i < gameObjects.Length; i++)
                 if (gameObjects[i].name == "Piedras")
                     gameObjects[i].renderer.enabled = false;
                 else if (gameObjects[i].name == "Weapons")
                     continue;
-                else if ((bool)gameObjects[i].transform.parent && (gameObjects[i].transform.parent as Transform).gameObject.name == "Weapons")
+                else if (gameObjects[i].transform.parent && gameObjects[i].transform.parent.gameObject.name == "Weapons")
                     continue;
-                else if ((bool)gameObjects[i].renderer && gameObjects[i].renderer.material.shader == s1)
-                    gameObjects[i].renderer.material.shader = s2;
+                else if (gameObjects[i].renderer && gameObjects[i].renderer.material.shader == bumpedShader)
+                    gameObjects[i].renderer.material.shader = diffuseShader;
         }
         parachutePool = (EntityPool)GameObject.Instantiate(parachutePoolPrefab);
         ammoBoxPool = (EntityPool)GameObject.Instantiate(ammoBoxPoolPrefab);

@@ -12,8 +12,8 @@ public partial class SurvivalLevelController : LevelController
 
     public override void Init()
     {
-        float minutes = Mathf.Floor((float)(suvivalTime / 60));
-        float seconds = Mathf.Floor((float)(suvivalTime - minutes * 60));
+        float minutes = Mathf.Floor(suvivalTime / 60);
+        float seconds = Mathf.Floor(suvivalTime - minutes * 60);
         string surviveTimeStr = ((seconds >= 10)) ? minutes + ":" + seconds : minutes + ":0" + seconds;
         l18n = this.GetComponent(typeof(L18n)) as L18n;
         player.Notify(l18n.Get("Level") + " " + level);

@@ -48,9 +48,8 @@ public class AKMGBulletBehaviour : MonoBehaviour {
 		
 		if (Physics.Raycast(transform.position, direction, out hit, distanceFromLastPosition)) {
 			if (hit.collider.gameObject.tag == "Scenery") {
-				ParticleSystem newGO_0;
-				newGO_0 = (ParticleSystem)Instantiate(floorExplosion, hit.point, Quaternion.identity);
-				Destroy(newGO_0.gameObject, newGO_0.duration);
+				ParticleSystem explosion = (ParticleSystem)Instantiate(floorExplosion, hit.point, Quaternion.identity);
+				Destroy(explosion.gameObject, explosion.duration);
 			}
 			if (hit.collider.gameObject.tag == "Enemy") {
 				
@@ -58,20 +57,17 @@ public class AKMGBulletBehaviour : MonoBehaviour {
 				hit.collider.gameObject.SendMessage("ApplyDamage", Random.Range(minDamage, maxDamage));
 				
 				if (hit.collider.gameObject.name == "Private") {
-					Vector3 tmp = hit.collider.gameObject.transform.position - hit.point;
-					Quaternion tmp2 = Quaternion.LookRotation(tmp);
+					Quaternion bloodRotation = Quaternion.LookRotation(hit.collider.gameObject.transform.position - hit.point);
 					Vector3 bloodPosition = hit.collider.gameObject.transform.position + new Vector3(0, bloodExplosionHeight, 0);
 					
-					ParticleSystem newGO_1;
-					newGO_1 = (ParticleSystem)Instantiate(bloodExplosion, bloodPosition, tmp2);
-					Destroy(newGO_1.gameObject, newGO_1.duration);
+					ParticleSystem blood = (ParticleSystem)Instantiate(bloodExplosion, bloodPosition, bloodRotation);
+					Destroy(blood.gameObject, blood.duration);
 				}
 				
 				if (hit.collider.gameObject.name == "Tank") {
 					
-					ParticleSystem newGO_2;
-					newGO_2 = (ParticleSystem)Instantiate(sparkExplosion, hit.point, Quaternion.identity);
-					Destroy(newGO_2.gameObject, newGO_2.duration);
+					ParticleSystem sparks = (ParticleSystem)Instantiate(sparkExplosion, hit.point, Quaternion.identity);
+					Destroy(sparks.gameObject, sparks.duration);
 				}
 			}
 			

@@ -36,9 +36,9 @@ public class BZBulletController : MonoBehaviour {
 		useGUILayout = false;
 		
 		direction = (transform.rotation * Vector3.forward).normalized;
-		Quaternion tmp = Quaternion.LookRotation(transform.position - (transform.position + direction * speed));
+		Quaternion smokeRotation = Quaternion.LookRotation(transform.position - (transform.position + direction * speed));
 		
-		smoke = (ParticleSystem) Instantiate(smokeType, transform.position, tmp);
+		smoke = (ParticleSystem) Instantiate(smokeType, transform.position, smokeRotation);
 	}
 	
 	public virtual void Update() {
@@ -105,24 +105,22 @@ public class BZBulletController : MonoBehaviour {
 			if (!destroyed) {
 				destroyed = true;
 				
-				ParticleSystem newGO_0;
-				newGO_0 = (ParticleSystem)Instantiate(explosionType, hit.point, Quaternion.identity);
-				AudioSource newGO_0_source = (AudioSource)newGO_0.GetComponent(typeof(AudioSource));
-				newGO_0_source.mute = !settings.IsAudioEnabled;
+				ParticleSystem explosion = (ParticleSystem)Instantiate(explosionType, hit.point, Quaternion.identity);
+				AudioSource explosionSound = (AudioSource)explosion.GetComponent(typeof(AudioSource));
+				explosionSound.mute = !settings.IsAudioEnabled;
 								
-				ParticleSystem newGO_1;
-				newGO_1 = (ParticleSystem)Instantiate(explosionSmokeType, hit.point, Quaternion.identity);
+				ParticleSystem explosionSmoke = (ParticleSystem)Instantiate(explosionSmokeType, hit.point, Quaternion.identity);
 				
-				Destroy(newGO_0.gameObject, newGO_0.duration+1);
-				Destroy(newGO_1.gameObject, smoke.duration);
+				Destroy(explosion.gameObject, explosion.duration+1);
+				Destroy(explosionSmoke.gameObject, smoke.duration);
 				
-				StartCoroutine_Auto(ExplosionHideCoroutine(newGO_0.gameObject, (int)newGO_0.duration));
+				StartCoroutine_Auto(ExplosionHideCoroutine(explosion.gameObject, (int)explosion.duration));
 				
 				
 				smoke.Stop();
-				Destroy(smoke.gameObject, newGO_0.duration); //pooooooooooof
+				Destroy(smoke.gameObject, explosion.duration); //pooooooooooof
 				
-				Destroy(gameObject, newGO_0.duration);				
+				Destroy(gameObject, explosion.duration);				
 				StartCoroutine_Auto(ExplosionCoroutine(hit.point));
 			}
 		}

@@ -95,8 +95,7 @@ public partial class HummerBehaviour : MonoBehaviour {
 		dustTrail.transform.rotation = trailRotation;
         Color color = dustTrail.startColor;
 
-        float a = trailAlpha;
-        color.a = a;
+        color.a = trailAlpha;
         dustTrail.startColor = color;
          
 
@@ -203,8 +202,8 @@ public partial class HummerBehaviour : MonoBehaviour {
 			Vector3 position = transform.position + Vector3.Cross(Random.onUnitSphere, collider.bounds.extents * 0.65f);
 			ParticleSystem explosion = Instantiate(explosionType, position, explosionType.transform.rotation) as ParticleSystem;
 
-            AudioSource explosion_sound = (AudioSource) explosion.GetComponent(typeof(AudioSource));
-            explosion_sound.mute = (settings.IsAudioEnabled) ? false : true;
+            AudioSource explosionSound = (AudioSource) explosion.GetComponent(typeof(AudioSource));
+            explosionSound.mute = !settings.IsAudioEnabled;
 
 			explosion.transform.localScale = explosion.transform.localScale*1.5f;
 			

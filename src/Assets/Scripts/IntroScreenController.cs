@@ -27,7 +27,6 @@ public class IntroScreenController : MonoBehaviour
 
 	private Rect ComputeImageRectOf(int index)
 	{
-		float aspect = Camera.main.aspect;
 		int width = Screen.height * 4 / 3;
 		float imageHeight = sizes[index].y * Screen.height;
 		float imageWidth = sizes[index].x * width;
@@ -122,20 +121,14 @@ public class IntroScreenController : MonoBehaviour
 	{
 		if (currentIndex + 1 <= images.Length && currentIndex + 1 <= sizes.Length)
 		{
-			float alpha = currentAlpha;
 			Color tempColor = GUI.color;
-            float temp;
-			temp = alpha;
-			tempColor.a = temp;
+			tempColor.a = currentAlpha;
 			GUI.color = tempColor;
 			GUI.DrawTexture(ComputeImageRectOf(currentIndex), currentImage);
 		}
 		else {
-            int alpha = 1;
 			Color tempColor = GUI.color;
-            float temp;
-			temp = alpha;
-			tempColor.a = temp;
+			tempColor.a = 1;
 			GUI.color = tempColor;
             GUISkin originalSkin = GUI.skin;
             GUI.skin = loadingLabelSkin;

@@ -192,12 +192,10 @@ public partial class MainMenuController : MonoBehaviour
 	}
 	
 	public virtual Rect ComputeTitleRect () {
-		Rect r = new Rect (0, 0, Screen.width, Screen.height * titleHeight);
-		return r;
+		return new Rect (0, 0, Screen.width, Screen.height * titleHeight);
 	}
 	public virtual Rect ComputeWebTitleRect () {
-		Rect r = new Rect (0, 0, Screen.width, Screen.height * webTitleHeight);	
-		return r;
+		return new Rect (0, 0, Screen.width, Screen.height * webTitleHeight);
 	}
 
 	public virtual void DrawBackButton (Rect rect) {
@@ -288,9 +286,8 @@ public partial class MainMenuController : MonoBehaviour
 		GUI.Label (classicModeRect, classicModeText);
 		GUI.skin = tmpSkin;
 	
-		classicAlpha = alpha;
 		tmp = GUI.color;
-		tmp.a = classicAlpha;
+		tmp.a = alpha;
 		GUI.color = tmp;
 	}
 	
@@ -320,9 +317,8 @@ public partial class MainMenuController : MonoBehaviour
 		GUI.Label (endlessModeRect, endlessModeText);
 		GUI.skin = tmpSkin;
 	
-		endlessAlpha = alpha;
 		tmp = GUI.color;
-		tmp.a = endlessAlpha;
+		tmp.a = alpha;
 		GUI.color = tmp;
 	}
 	
@@ -682,15 +678,13 @@ public partial class MainMenuController : MonoBehaviour
 			GUI.color = tmp;
 			DrawGUI (this.fromState);
 			// Draw last state
-			float toAlpha = ratio;
 			tmp = GUI.color;
-			tmp.a = toAlpha;
+			tmp.a = ratio;
 			GUI.color = tmp;
 			DrawGUI (this.toState);
 		
-			float totalAlpha = alpha;
 			tmp = GUI.color;
-			tmp.a = totalAlpha;
+			tmp.a = alpha;
 			GUI.color = tmp;
 			UpdateTransition ();
 			break;

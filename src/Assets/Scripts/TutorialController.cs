@@ -110,8 +110,8 @@ public class TutorialController : LevelController {
                 GUI.color = new Color(GUI.color.r, GUI.color.g, GUI.color.b, scale);
                 GUIUtility.ScaleAroundPivot(new Vector2(scale, scale), messageRectCenter);
             } else if (Time.time - messageTimestamp <= messageFadeInLapse) {
-                float page = (Time.time - messageTimestamp) / messageFadeInLapse;
-                GUI.color = new Color(GUI.color.r, GUI.color.g, GUI.color.b, page);
+                float alpha = (Time.time - messageTimestamp) / messageFadeInLapse;
+                GUI.color = new Color(GUI.color.r, GUI.color.g, GUI.color.b, alpha);
             } else {
                 GUI.color = new Color(GUI.color.r, GUI.color.g, GUI.color.b, 1);
             }
@@ -256,8 +256,7 @@ public class TutorialController : LevelController {
         showLeftRegion = false;
         showRightRegion = false;
 
-        float weaponHeight = weaponsOriginHeight;
-        weaponsObject.transform.position = new Vector3(weaponsObject.transform.position.x, weaponHeight, weaponsObject.transform.position.z);
+        weaponsObject.transform.position = new Vector3(weaponsObject.transform.position.x, weaponsOriginHeight, weaponsObject.transform.position.z);
         yield return new WaitForSeconds(0.15f); // Workaround to prevent that player see shot button before is ready
 
         player.showShootButton = true;

@@ -158,8 +158,6 @@ public partial class ViewController : MonoBehaviour {
 					float nextDist = 0f;
 					Touch nextFollow = currentTouch;
 					foreach (Touch targetTouch in targetTouches) {
-						Vector2 oldPos = new Vector2(targetTouch.position.x, Screen.height - targetTouch.position.y);
-
 						nextDist = Vector2.Distance(currentTouch.position, targetTouch.position);
 						if (nextDist < mDist) {
 							nextFollow = targetTouch;
@@ -193,12 +191,7 @@ public partial class ViewController : MonoBehaviour {
 	}
 	
 	public virtual Vector3 touchPosition {
-		get { 
-			Vector2 thisTouchPosition;
-			
-			thisTouchPosition = currentTouch.position;
-			return new Vector3(thisTouchPosition.x,thisTouchPosition.y,0);
-		}
+		get { return new Vector3(currentTouch.position.x, currentTouch.position.y, 0); }
 	}
 	
 	public virtual Vector3 beginnerModePosition {
@@ -209,8 +202,8 @@ public partial class ViewController : MonoBehaviour {
 		beginnerModePos = new Vector2(Screen.width / 2, Screen.height / 2);
 	}
 	
-	public virtual object MovementVector {
-		set { movementVector = (Vector2) value; }
+	public virtual Vector2 MovementVector {
+		set { movementVector = value; }
 	}
 	
 	public virtual bool isTargetTouchBeginnerMode {
@@ -372,6 +365,6 @@ public partial class ViewController : MonoBehaviour {
 	
 	public virtual float decelerate(float value, float deceleration) {
 		float d = value - Mathf.Sign(value) * deceleration;
-		return (Mathf.Sign(value - Mathf.Sign(value) * deceleration) != Mathf.Sign(value)) ? 0 : d;
+		return (Mathf.Sign(d) != Mathf.Sign(value)) ? 0 : d;
 	}
 }
