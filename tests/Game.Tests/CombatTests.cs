@@ -381,4 +381,22 @@ public class CombatTests
         Assert.True(second.GetComponent<TankBehaviour>().dead);
         Assert.True(Settings.IsTankDestroyedMGReported && !Settings.IsTankDestroyedByAKReported);
     }
+
+    [Fact]
+    public void AGrenadeShotDownAndThrownAgainHurtsWhenItLands()
+    {
+        Host host = Play.Start("ClassicModeLevel1");
+        host.Wait(0.1f);
+        var level = Play.Find<LevelController>();
+        var player = Play.Find<StatusController>();
+        GameObject shell = level.shellPool.Spawn(new Vector3(0, 15, 15), Quaternion.identity);
+        shell.GetComponent<ShellBehaviour>().Hit();
+        Assert.Equal(1, player.shellsDestroyed);
+        Assert.Same(shell, level.shellPool.Spawn(new Vector3(0, 15, 15), Quaternion.identity));
+        Assert.True(shell.renderer.enabled);
+        float health = player.health;
+        host.Wait(4);
+        Assert.True(player.health < health);
+        Assert.Equal(0, level.GetShellCount());
+    }
 }

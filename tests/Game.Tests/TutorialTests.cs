@@ -119,4 +119,27 @@ public class TutorialTests
         }
         finally { Engine.Log = prior; }
     }
+
+    [Fact]
+    public void TheTutorialsTankHasTheTutorialsHealthFortyMetresAway()
+    {
+        Host host = Play.Start("Tutorial");
+        host.Wait(0.1f);
+        var tutorial = Play.Find<TutorialController>();
+        tutorial.SpawnTrainingTank();
+        Assert.Equal(40, tutorial.currentTank.transform.position.magnitude, 1);
+        Assert.Equal(900, tutorial.currentTank.GetComponent<TankBehaviour>().health);
+    }
+
+    [Fact]
+    public void TheTutorialsCompletionAndTheEndlessHighScoreAreKeptApart()
+    {
+        Play.Start("MainMenu");
+        GeneralSettings settings = GeneralSettings.GetInstance();
+        settings.EndlessHighscore = 1;
+        Assert.False(settings.IsTutorialCompleted);
+        settings.EndlessHighscore = 4500;
+        settings.IsTutorialCompleted = true;
+        Assert.Equal(4500, settings.EndlessHighscore);
+    }
 }
