@@ -399,4 +399,74 @@ public class CombatTests
         Assert.True(player.health < health);
         Assert.Equal(0, level.GetShellCount());
     }
+
+    static GameObject ParachuteOver(LevelController level, GameObject entity, Vector3 delta)
+    {
+        return level.parachutePool.Unavailable.Find(p => p.transform.position == entity.transform.position + delta);
+    }
+
+    [Fact]
+    public void ViewPointElevationStaysBetweenItsLimits()
+    {
+        var point = new ViewPoint(30, 1);
+        point.MoveY(100);
+        Assert.Equal(30, point.YAngle);
+        point.MoveY(-100);
+        Assert.Equal(1, point.YAngle);
+    }
+
+    [Fact]
+    public void ViewPointVectorLooksAlongZAtZeroAndAlongXAtNinety()
+    {
+        var point = new ViewPoint(30, 0);
+        Assert.True(Vector3.Distance(new Vector3(0, 0, 10), point.GetAsVector(10)) < 1e-4f);
+        point.XZAngle = 90;
+        Assert.True(Vector3.Distance(new Vector3(10, 0, 0), point.GetAsVector(10)) < 1e-4f);
+    }
+
+    [Fact]
+    public void PrivateFallsUnderAParachuteLandsAndDiesOnceBackToItsPool()
+    {
+        Host host = Play.Start("ClassicModeLevel1");
+        LevelController level = Play.Find<LevelController>();
+        StatusController player = Play.Find<StatusController>();
+        GameObject flying = level.privatePool.Spawn(new Vector3(0, 6, 20), Quaternion.identity);
+        GameObject landing = level.privatePool.Spawn(new Vector3(5, 1, 20), Quaternion.identity);
+        var soldier = flying.GetComponent<PrivateBehaviour>();
+        host.Wait(0.5f);
+        GameObject parachute = ParachuteOver(level, flying, soldier.parachuteDelta);
+        Assert.NotNull(parachute);
+        Assert.InRange(flying.transform.position.y, 0.1f, 5.9f);
+        Assert.Equal(0, landing.transform.position.y);
+        Assert.Null(ParachuteOver(level, landing, soldier.parachuteDelta));
+        int kills = player.privateKills, flyingKills = player.flyingKills, score = player.score;
+        soldier.ApplyDamage(70);
+        soldier.ApplyDamage(70);
+        landing.GetComponent<PrivateBehaviour>().ApplyDamage(70);
+        Assert.True(soldier.dead);
+        Assert.False(parachute.active);
+        Assert.Equal(kills + 2, player.privateKills);
+        Assert.Equal(flyingKills + 1, player.flyingKills);
+        Assert.Equal(score + 2 * (int)soldier.score, player.score);
+        host.Wait(soldier.unspawnDelay + 0.1f);
+        Assert.False(flying.active);
+        Assert.DoesNotContain(flying, level.privatePool.Unavailable);
+    }
+
+    [Fact]
+    public void HealthBoxThatIsHitHealsThePlayerAndGoesBackToItsPool()
+    {
+        Host host = Play.Start("ClassicModeLevel1");
+        LevelController level = Play.Find<LevelController>();
+        StatusController player = Play.Find<StatusController>();
+        GameObject box = level.healthBoxPool.Spawn(new Vector3(0, 3, 10), Quaternion.identity);
+        var health = box.GetComponent<HealthBoxBehaviour>();
+        health.healPoints = 20;
+        host.Wait(0.2f);
+        player.health = 50;
+        health.Hit();
+        Assert.Equal(70, player.health);
+        Assert.False(box.active);
+        Assert.DoesNotContain(box, level.healthBoxPool.Unavailable);
+    }
 }

@@ -410,4 +410,53 @@ public class LevelTests
         Assert.Equal(3 * 12 - 2, Engine.GuiCalls.FindAll(c => c.Text == "classicModeButtonsStarNotAchievedTexture").Count);
         Assert.Empty(Engine.Errors);
     }
+
+    [Fact]
+    public void PoolSpawnReusesAFreedCopyAndMakesANewOneWhenNoneIsFree()
+    {
+        Play.Start("ClassicModeLevel1");
+        EntityPool pool = Play.Find<LevelController>().healthBoxPool;
+        int active = pool.GetActiveCount();
+        GameObject first = pool.Spawn(new Vector3(1, 5, 10), Quaternion.identity);
+        Assert.True(first.active);
+        Assert.Equal(new Vector3(1, 5, 10), first.transform.position);
+        pool.Unspawn(first);
+        Assert.False(first.active);
+        Assert.Equal(active, pool.GetActiveCount());
+        Assert.Same(first, pool.Spawn(Vector3.zero, Quaternion.identity));
+        var spawned = new HashSet<GameObject> { first };
+        for (int i = 0; i < pool.size; i++)
+            Assert.True(spawned.Add(pool.Spawn(Vector3.zero, Quaternion.identity)));
+        Assert.Equal(active + pool.size + 1, pool.GetActiveCount());
+    }
+
+    [Fact]
+    public void StatsAnswerTrueAndStoreOnlyANewBest()
+    {
+        Play.Start("ClassicModeLevel1");
+        StatsController stats = Play.Find<StatsController>();
+        GeneralSettings settings = GeneralSettings.GetInstance();
+        Assert.True(stats.ReportMyScore(2, 500));
+        Assert.False(stats.ReportMyScore(2, 500));
+        Assert.False(stats.ReportMyScore(2, 400));
+        Assert.Equal(500, settings.GetLevelHighScore(2));
+        Assert.True(stats.ReportMyEndlessScore(300));
+        Assert.False(stats.ReportMyEndlessScore(200));
+        Assert.Equal(300, settings.EndlessHighscore);
+    }
+
+    [Fact]
+    public void StatsReportATimeAchievementOncePastItsThreshold()
+    {
+        Play.Start("ClassicModeLevel1");
+        StatsController stats = Play.Find<StatsController>();
+        GeneralSettings settings = GeneralSettings.GetInstance();
+        stats.ReportTimePlayed(stats.littleTimeThreshold - 1);
+        Assert.False(settings.IsLittleTimeAchievementReported);
+        stats.ReportTimePlayed(1);
+        Assert.True(settings.IsLittleTimeAchievementReported);
+        IAchievement[] achievements = null;
+        Social.LoadAchievements(a => achievements = a);
+        Assert.Contains(achievements, a => a.id == stats.littleTimeAchievementId && a.percentCompleted == 100);
+    }
 }

@@ -287,4 +287,19 @@ public class MenuTests
         GeneralSettings s = GeneralSettings.GetInstance();
         Assert.Equal(new[] { 0, 5, 5, 5, 5 }, new[] { s.IsRedBloodEnabled ? 1 : 0, s.EndlessHighscore, s.EndlessHighSurvivalTime, s.TotalTimePlayed, s.MaxLevelReached });
     }
+
+    [Theory]
+    [InlineData("es_ES.UTF-8", "Logros")]
+    [InlineData("fr_FR.UTF-8", "Achievements")]
+    public void L18nTranslatesFromTheLanguagesTextOrKeepsTheEnglishKey(string lang, string expected)
+    {
+        string before = Environment.GetEnvironmentVariable("LANG");
+        try
+        {
+            Language(lang);
+            Play.Start("ClassicModeLevel1");
+            Assert.Equal(expected, Play.Find<L18n>().Get("Achievements"));
+        }
+        finally { Language(before); }
+    }
 }
