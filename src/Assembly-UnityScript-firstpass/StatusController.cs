@@ -272,17 +272,17 @@ public partial class StatusController : MonoBehaviour
 			else
 			{
 				opacity = (delta - (hudNotificationShowLapse + hudNotificationLapse)) / hudNotificationShowLapse;
-				Color color2 = GUI.color;
-				color2.a = 1 - opacity;
-				GUI.color = color2;
+				Color color = GUI.color;
+				color.a = 1 - opacity;
+				GUI.color = color;
 				GUI.Label(hudNotificationRect, notification);
 			}
 		}
 		GUI.skin = priorSkin;
 		GUI.matrix = priorMatrix;
-		Color color3 = GUI.color;
-		color3.a = priorAlpha;
-		GUI.color = color3;
+		Color restoredColor = GUI.color;
+		restoredColor.a = priorAlpha;
+		GUI.color = restoredColor;
 	}
 
 	public virtual float currentHealth
@@ -380,9 +380,9 @@ public partial class StatusController : MonoBehaviour
 		GUI.color = color;
 		GUI.DrawTexture(rect, hudBloodTexture);
 		GUI.matrix = priorMatrix;
-		Color color2 = GUI.color;
-		color2.a = priorAlpha;
-		GUI.color = color2;
+		color = GUI.color;
+		color.a = priorAlpha;
+		GUI.color = color;
 	}
 
 	public virtual void DrawHUDBlood()
@@ -419,9 +419,9 @@ public partial class StatusController : MonoBehaviour
 			GUI.color = color;
 			GUI.DrawTexture(new Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height), hudFlahsTexture);
 			hudFlashAlpha -= Time.deltaTime / hudFlashLifetime;
-			Color color2 = GUI.color;
-			color2.a = priorAlpha;
-			GUI.color = color2;
+			color = GUI.color;
+			color.a = priorAlpha;
+			GUI.color = color;
 		}
 	}
 
@@ -978,9 +978,9 @@ public partial class StatusController : MonoBehaviour
 				color.a = hudShootButtonDisabledAlpha;
 				GUI.color = color;
 				GUI.DrawTexture(hudShootButtonRect, hudShootButtonTexture);
-				Color color2 = GUI.color;
-				color2.a = priorAlpha;
-				GUI.color = color2;
+				color = GUI.color;
+				color.a = priorAlpha;
+				GUI.color = color;
 			}
 		}
 	}
@@ -1422,9 +1422,9 @@ public partial class StatusController : MonoBehaviour
 			{
 				GUI.DrawTexture(ComputeHUDRightArrow(), hudSelectRightArrowTexture);
 			}
-			Color color2 = GUI.color;
-			color2.a = priorAlpha;
-			GUI.color = color2;
+			color = GUI.color;
+			color.a = priorAlpha;
+			GUI.color = color;
 		}
 		else
 		{
@@ -1443,9 +1443,9 @@ public partial class StatusController : MonoBehaviour
 			Rect rect = ComputeHUDSelectedWeaponThumbnail();
 			rect.y = rect.y + hudSelectButtonRect.height * swipeRatio / hudSelectedThumbnailSwipeRatio / 2;
 			GUI.DrawTexture(rect, GetWeaponThumbnail(weapons.selectedWeapon));
-			Color color2 = GUI.color;
-			color2.a = priorAlpha;
-			GUI.color = color2;
+			color = GUI.color;
+			color.a = priorAlpha;
+			GUI.color = color;
 		}
 	}
 
@@ -1510,9 +1510,9 @@ public partial class StatusController : MonoBehaviour
 		GUI.color = color;
 		GUI.DrawTexture(ComputeHUDSelectedWeaponThumbnail(), GetWeaponThumbnail(weapons.selectedWeapon));
 		GUI.DrawTexture(hudSelectButtonRect, hudSelectButtonTexture);
-		Color color2 = GUI.color;
-		color2.a = priorAlpha;
-		GUI.color = color2;
+		color = GUI.color;
+		color.a = priorAlpha;
+		GUI.color = color;
 	}
 
 	public virtual void UpdateSelectState()
@@ -1824,9 +1824,9 @@ public partial class StatusController : MonoBehaviour
 			color.a = deadOverlayAlpha;
 			GUI.color = color;
 			GUI.DrawTexture(new Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height), hudDeadOverlay);
-			Color color2 = GUI.color;
-			color2.a = priorAlpha;
-			GUI.color = color2;
+			color = GUI.color;
+			color.a = priorAlpha;
+			GUI.color = color;
 			if (showScoreButtons)
 			{
 				homeButtonTexture = !isHomeButtonPressed ? hudHomeButtonTexture : hudHomeButtonPressedTexture;
@@ -1849,8 +1849,8 @@ public partial class StatusController : MonoBehaviour
 			GUI.DrawTexture(ComputeHUDMiddlePauseControlButtonRect(), homeButtonTexture);
 			restartButtonTexture = !isRestartButtonPressed ? hudRestartButtonTexture : hudRestartButtonPressedTexture;
 			GUI.DrawTexture(ComputeHUDLeftPauseControlButtonRect(), restartButtonTexture);
-			Texture resumeButtonTexture2 = !isResumeButtonPressed ? hudResumeButtonTexture : hudResumeButtonPressedTexture;
-			GUI.DrawTexture(hudResumeButtonRect, resumeButtonTexture2);
+			resumeButtonTexture = !isResumeButtonPressed ? hudResumeButtonTexture : hudResumeButtonPressedTexture;
+			GUI.DrawTexture(hudResumeButtonRect, resumeButtonTexture);
 		}
 	}
 }
