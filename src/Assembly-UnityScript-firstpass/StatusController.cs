@@ -121,7 +121,7 @@ public partial class StatusController : MonoBehaviour
 		hudScoreSkin.label.font = fonts.littleFont;
 		hudNotificationRect = ComputeHUDNotificationRect();
 		hudShootButtonRect = ComputeHUDShootButtonRect();
-		hudSelectButtonRect = ComputehudSelectButtonRect();
+		hudSelectButtonRect = ComputeHUDSelectButtonRect();
 		hudAmmoRect = ComputeHUDAmmoRect();
 		hudHealthRect = ComputeHUDHealthRect();
 		hudScoreRect = ComputeHUDScoreRect();
@@ -1196,7 +1196,7 @@ public partial class StatusController : MonoBehaviour
 		}
 	}
 
-	public virtual Rect ComputehudSelectButtonRect()
+	public virtual Rect ComputeHUDSelectButtonRect()
 	{
 		float x = !settings.IsLeftHandedEnabled ? hudShootButtonRect.x * 2 + hudShootButtonRect.width : UnityEngine.Screen.width - (UnityEngine.Screen.width - hudShootButtonRect.x) * 2;
 		return new Rect(x, hudShootButtonRect.y, hudShootButtonRect.width, hudShootButtonRect.height);

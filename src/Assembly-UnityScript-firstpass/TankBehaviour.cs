@@ -139,9 +139,9 @@ public partial class TankBehaviour : MonoBehaviour
     public virtual bool isPlayerSeeingMe()
     {
         float angle;
-        Vector3 playerViewDir = new Vector3(this.transform.position.x, 0f, this.transform.position.z);
+        Vector3 directionToTank = new Vector3(this.transform.position.x, 0f, this.transform.position.z);
         Vector3 tankRelativeToPlayerPosition = this.player.transform.InverseTransformPoint(this.transform.position);
-        angle = Quaternion.Angle(Quaternion.LookRotation(playerViewDir), this.player.transform.rotation); // get the angle between where the player is looking and the direction to us
+        angle = Quaternion.Angle(Quaternion.LookRotation(directionToTank), this.player.transform.rotation); // get the angle between where the player is looking and the direction to us
         float limitAngle = this.player.gameObject.camera.fieldOfView * 1.05f; // limit our angle to an arc determined by the player's field of view
         angle = ((tankRelativeToPlayerPosition.x < 0) ? 360f - angle : angle); // if we're to the left of the player go the other way around (360' - angle)
         return (!((angle > limitAngle)) || !((angle < (360f - limitAngle))));
