@@ -387,22 +387,20 @@ public class CombatTests
     {
         Host host = Play.Start("ClassicModeLevel1");
         host.Wait(0.1f);
-        var level = Play.Find<LevelController>();
-        var player = Play.Find<StatusController>();
-        GameObject shell = level.shellPool.Spawn(new Vector3(0, 15, 15), Quaternion.identity);
+        GameObject shell = Spawn(Level.shellPool, new Vector3(0, 15, 15));
         shell.GetComponent<ShellBehaviour>().Hit();
-        Assert.Equal(1, player.shellsDestroyed);
-        Assert.Same(shell, level.shellPool.Spawn(new Vector3(0, 15, 15), Quaternion.identity));
+        Assert.Equal(1, Player.shellsDestroyed);
+        Assert.Same(shell, Spawn(Level.shellPool, new Vector3(0, 15, 15)));
         Assert.True(shell.renderer.enabled);
-        float health = player.health;
+        float health = Player.health;
         host.Wait(4);
-        Assert.True(player.health < health);
-        Assert.Equal(0, level.GetShellCount());
+        Assert.True(Player.health < health);
+        Assert.Equal(0, Level.GetShellCount());
     }
 
-    static GameObject ParachuteOver(LevelController level, GameObject entity, Vector3 delta)
+    static GameObject ParachuteOver(GameObject entity, Vector3 delta)
     {
-        return level.parachutePool.Unavailable.Find(p => p.transform.position == entity.transform.position + delta);
+        return Level.parachutePool.Unavailable.Find(p => p.transform.position == entity.transform.position + delta);
     }
 
     [Fact]
@@ -428,45 +426,41 @@ public class CombatTests
     public void PrivateFallsUnderAParachuteLandsAndDiesOnceBackToItsPool()
     {
         Host host = Play.Start("ClassicModeLevel1");
-        LevelController level = Play.Find<LevelController>();
-        StatusController player = Play.Find<StatusController>();
-        GameObject flying = level.privatePool.Spawn(new Vector3(0, 6, 20), Quaternion.identity);
-        GameObject landing = level.privatePool.Spawn(new Vector3(5, 1, 20), Quaternion.identity);
+        GameObject flying = Spawn(Level.privatePool, new Vector3(0, 6, 20));
+        GameObject landing = Spawn(Level.privatePool, new Vector3(5, 1, 20));
         var soldier = flying.GetComponent<PrivateBehaviour>();
         host.Wait(0.5f);
-        GameObject parachute = ParachuteOver(level, flying, soldier.parachuteDelta);
+        GameObject parachute = ParachuteOver(flying, soldier.parachuteDelta);
         Assert.NotNull(parachute);
         Assert.InRange(flying.transform.position.y, 0.1f, 5.9f);
         Assert.Equal(0, landing.transform.position.y);
-        Assert.Null(ParachuteOver(level, landing, soldier.parachuteDelta));
-        int kills = player.privateKills, flyingKills = player.flyingKills, score = player.score;
+        Assert.Null(ParachuteOver(landing, soldier.parachuteDelta));
+        int kills = Player.privateKills, flyingKills = Player.flyingKills, score = Player.score;
         soldier.ApplyDamage(70);
         soldier.ApplyDamage(70);
         landing.GetComponent<PrivateBehaviour>().ApplyDamage(70);
         Assert.True(soldier.dead);
         Assert.False(parachute.active);
-        Assert.Equal(kills + 2, player.privateKills);
-        Assert.Equal(flyingKills + 1, player.flyingKills);
-        Assert.Equal(score + 2 * (int)soldier.score, player.score);
+        Assert.Equal(kills + 2, Player.privateKills);
+        Assert.Equal(flyingKills + 1, Player.flyingKills);
+        Assert.Equal(score + 2 * (int)soldier.score, Player.score);
         host.Wait(soldier.unspawnDelay + 0.1f);
         Assert.False(flying.active);
-        Assert.DoesNotContain(flying, level.privatePool.Unavailable);
+        Assert.DoesNotContain(flying, Level.privatePool.Unavailable);
     }
 
     [Fact]
     public void HealthBoxThatIsHitHealsThePlayerAndGoesBackToItsPool()
     {
         Host host = Play.Start("ClassicModeLevel1");
-        LevelController level = Play.Find<LevelController>();
-        StatusController player = Play.Find<StatusController>();
-        GameObject box = level.healthBoxPool.Spawn(new Vector3(0, 3, 10), Quaternion.identity);
+        GameObject box = Spawn(Level.healthBoxPool, new Vector3(0, 3, 10));
         var health = box.GetComponent<HealthBoxBehaviour>();
         health.healPoints = 20;
         host.Wait(0.2f);
-        player.health = 50;
+        Player.health = 50;
         health.Hit();
-        Assert.Equal(70, player.health);
+        Assert.Equal(70, Player.health);
         Assert.False(box.active);
-        Assert.DoesNotContain(box, level.healthBoxPool.Unavailable);
+        Assert.DoesNotContain(box, Level.healthBoxPool.Unavailable);
     }
 }
